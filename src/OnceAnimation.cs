@@ -108,7 +108,7 @@ public class OnceAnimation : MonoBehaviour
     /// Rearms the effect for reuse: resets the life counter and timer and restarts the animation
     /// and all child particles.
     /// </summary>
-    public void initialize(bool isDestory)
+    public void initialize(bool isDestory = false)
     {
         m_isDestory = isDestory;
         m_life      = 0;

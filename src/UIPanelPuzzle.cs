@@ -1116,7 +1116,7 @@ public class UIPanelPuzzle : UIPanelBasic
                 // Reports at every 1000 cumulative combos.
                 if(GameDefine.Define._comboCumulateCount.Int % 1000 == 0)
                 {
-                    AchievementManager.Instance.IncrementAchievement("YOUR_ACHIEVEMENT_ID", GameDefine.Define._comboCumulateCount.Int, true);
+                    AchievementManager.Instance.IncrementAchievement(AchievementManager.Combo10000, GameDefine.Define._comboCumulateCount.Int, true);
                 }
 
                 if (GPlayer.Instance.GetFeverTime() <= 0.0f)

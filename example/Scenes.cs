@@ -1,0 +1,72 @@
+// Does what loading the game's scenes and prefabs would do in the Unity player: registers the
+// three scenes in build order, builds each scene's root object with its script, wires the few
+// serialized references that a blank child cannot stand for, and gives the prefabs that the game
+// loads by path their components and animation events.
+using System.Reflection;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using EasyMotion2D;
+
+public static class Scenes
+{
+    public static void Register()
+    {
+        Engine.RegisterScene("GameLogo", () => new GameObject("GameLogo").AddComponent<GameLogo>());
+        Engine.RegisterScene("GameMain", BuildLobby);
+        Engine.RegisterScene("GamePlay", BuildBattle);
+
+        Resources.RegisterPrefab("Prefabs/Enemy/", enemy =>
+        {
+            int idnr = int.Parse(Regex.Match(enemy.name, @"\d+").Value);
+            enemy.AddComponent<GEnemy>().m_idnr = idnr;
+            string clip = string.Format("Enemy{0:00}", idnr);
+            enemy.GetComponent<SpriteAnimation>().clipEvents = new[] { clip + "attack=EndAttack", clip + "damage=EndDamage" };
+        });
+        Resources.RegisterPrefab("Prefabs/Effect/DropStone", stone => stone.AddComponent<GDropObject>());
+        Resources.RegisterPrefab("Prefabs/Effect/", effect =>
+        {
+            effect.AddComponent<OnceAnimation>();
+            effect.GetComponent<SpriteAnimation>().endEvent = "EndAnimation";
+        });
+    }
+
+    static T Get<T>(object target, string field)
+    {
+        return (T)target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+    }
+
+    /// <summary>Sets a serialized field, destroying the blank children that stood in for it.</summary>
+    static void Set(object target, string field, System.Array value)
+    {
+        FieldInfo info = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
+        foreach (Object blank in (System.Array)info.GetValue(target))
+            if (System.Array.IndexOf(value, blank) < 0) Object.Destroy(blank is Component ? ((Component)blank).gameObject : blank);
+        info.SetValue(target, value);
+    }
+
+    /// <summary>The lobby's five tab objects are its five tab panels, in eMainTaps order; the
+    /// stamina meter has five pieces.</summary>
+    static void BuildLobby()
+    {
+        UIPanelMain panel = new GameObject("GameMain").AddComponent<GameMain>().panelMain;
+        Set(panel, "m_obMenu", new[] { panel.panelStaff.gameObject, panel.panelRelic.gameObject, panel.m_panelShop.gameObject, panel.panelStaffBuy.gameObject, panel.panelMission.gameObject });
+        UISprite[] meter = Get<UISprite[]>(panel, "m_obStamina")[0..5];
+        Set(panel, "m_obStamina", meter);
+        foreach (UISprite piece in meter)
+            piece.spriteName = "stamina";
+    }
+
+    /// <summary>The damage-number pools hand out copies of the damage-number prefabs; the time and
+    /// fever gauges have their art.</summary>
+    static void BuildBattle()
+    {
+        GamePlay play = new GameObject("GamePlay").AddComponent<GamePlay>();
+        Get<UISprite>(play.panelMain, "m_sprTime").spriteName = "time_bar";
+        Get<UISprite>(play.panelMain, "m_progressFever").spriteName = "fever_bar";
+        foreach (MemoryPoolPrefabs pool in play.panelMain.GetComponentsInChildren<MemoryPoolPrefabs>())
+        {
+            Object.Destroy(pool.m_prefab);
+            pool.m_prefab = (GameObject)Resources.Load("Prefabs/Effect/" + pool.name.Replace("m_pool", ""));
+        }
+    }
+}
