@@ -44,8 +44,14 @@ public static class Scenes
         info.SetValue(target, value);
     }
 
+    static void Nest(Component child, GameObject parent)
+    {
+        child.transform.parent = parent.transform;
+    }
+
     /// <summary>The lobby's five tab objects are its five tab panels, in eMainTaps order; the
-    /// stamina meter has five pieces.</summary>
+    /// stamina meter has five pieces; in the shop, a slot's gem price sits in a group of its own
+    /// and each label of the detail sits on the button or panel it belongs to.</summary>
     static void BuildLobby()
     {
         UIPanelMain panel = new GameObject("GameMain").AddComponent<GameMain>().panelMain;
@@ -54,6 +60,15 @@ public static class Scenes
         Set(panel, "m_obStamina", meter);
         foreach (UISprite piece in meter)
             piece.spriteName = "stamina";
+        UIPanelShop shop = panel.m_panelShop;
+        GameObject shopSlot = Get<GameObject>(shop, "m_obContent");
+        GameObject price = new GameObject("m_obPrice");
+        Nest(price.transform, shopSlot);
+        Nest(Get<UILabel>(shopSlot.GetComponent<UIPanelShopContent>(), "m_strCost"), price);
+        Nest(Get<UILabel>(shop, "m_strHaveNum"), Get<GameObject>(shop, "m_obHaveItem"));
+        Nest(Get<UILabel>(shop, "m_strRemainVideoTime"), Get<GameObject>(shop, "m_btnVideo"));
+        Nest(Get<UILabel>(shop, "m_strCost"), Get<GameObject>(shop, "m_btnBuy"));
+        Nest(Get<UILabel>(shop, "m_strBuyCost"), Get<GameObject>(shop, "m_btnBuyStone"));
     }
 
     /// <summary>The damage-number pools hand out copies of the damage-number prefabs; the time and

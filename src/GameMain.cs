@@ -80,16 +80,24 @@ public class GameMain : GameScene
     }
 
     /// <summary>
-    /// Shows the next queued notice; when none is left, the pages of the first boss event whose
-    /// stage the player has reached and that has not been shown yet.
+    /// Shows the next notice a moment later, once the popup that asks for it has closed.
     /// </summary>
     public void ShowNextNoticMessage()
+    {
+        Invoke("ShowNotic", 0.1f);
+    }
+
+    /// <summary>
+    /// The next queued notice; when none is left, the pages of the first boss event whose stage the
+    /// player has reached and that has not been shown yet.
+    /// </summary>
+    void ShowNotic()
     {
         if (m_arrNotic.Count > 0)
         {
             string text = m_arrNotic[0];
             m_arrNotic.RemoveAt(0);
-            ShowOneButtonMessagebox(text, OnNoticClosed);
+            ShowOneButtonMessagebox(text, ShowNextNoticMessage);
             return;
         }
 
@@ -102,12 +110,6 @@ public class GameMain : GameScene
         }
         if (pages.Count > 0)
             GetPanel<UIPanelBossMessage>("PanelBossMessage").Show(pages);
-    }
-
-    /// <summary>The message box closes after its callback, so the next notice opens a moment later.</summary>
-    void OnNoticClosed()
-    {
-        Invoke("ShowNextNoticMessage", 0.1f);
     }
 
     /// <summary>

@@ -108,7 +108,7 @@ namespace GameDefine
         /// <summary>What a new player starts with; every other key starts at 0 or empty.</summary>
         static readonly Dictionary<string, string> NewPlayer = new Dictionary<string, string>
         {
-            { "CggIe", "[1]" }, { "CggIf", "[1]" }, { "CggIh", "5" }, { "CggIl", "12" }, { "CggJa", "100" },
+            { "CggIe", "[1,0,0,0,0,0,0,0]" }, { "CggIf", "[1,0,0,0,0,0,0,0]" }, { "CggIh", "5" }, { "CggIl", "12" }, { "CggJa", "100" },
         };
 
         static readonly Dictionary<string, Func<string>> s_save = new Dictionary<string, Func<string>>();
