@@ -4,7 +4,7 @@
 //   press PATH     a press and release without a click (the battle's lane buttons)
 //   key Escape     the back key
 //   wait SECONDS   runs that much game time
-//   show           prints the screen: each active label, sprite and button with its path
+//   show           prints the screen: each active label, sprite, button and piece of art by its path
 //   quit
 // Settings: GAME_DATA (folder of the saved data, default ./save), STANDIN_OFFLINE=1 (no network),
 // STANDIN_SEED (random seed).
@@ -113,8 +113,8 @@ public static class Program
                 text += " [texture " + texture.mainTexture.name + "]";
             if (go.TryGetComponent(out button))
                 text += button.enabled ? " (button)" : " (button, disabled)";
-            // A prefab's copy shows by name even where its art is blank.
-            if (text.Length > 0 || go.name.EndsWith("(Clone)"))
+            // A prefab's copy, and a blank object standing for a piece of art, show by name.
+            if (text.Length > 0 || go.name.EndsWith("(Clone)") || go.GetComponentsInChildren<Component>().Length == 1)
                 lines.Add(item.Key + ":" + text);
         }
         return lines;

@@ -25,8 +25,19 @@ public static class Scenes
         Resources.RegisterPrefab("Prefabs/Effect/DropStone", stone => stone.AddComponent<GDropObject>());
         Resources.RegisterPrefab("Prefabs/Effect/", effect =>
         {
-            effect.AddComponent<OnceAnimation>();
+            AddOnceAnimation(effect);
             effect.GetComponent<SpriteAnimation>().endEvent = "EndAnimation";
+        });
+        // The battle's popups: the tutorial has two pictures and the result three record marks.
+        Resources.RegisterPrefab("Prefabs/UI/PanelTutorial", panel =>
+        {
+            UIPanelTutorial tutorial = panel.AddComponent<UIPanelTutorial>();
+            Set(tutorial, "m_land", Get<GameObject[]>(tutorial, "m_land")[0..2]);
+        });
+        Resources.RegisterPrefab("Prefabs/UI/PanelPuzzleResult", panel =>
+        {
+            UIPanelPuzzleResult result = panel.AddComponent<UIPanelPuzzleResult>();
+            Set(result, "m_obNewRecord", Get<GameObject[]>(result, "m_obNewRecord")[0..3]);
         });
     }
 
@@ -44,18 +55,30 @@ public static class Scenes
         info.SetValue(target, value);
     }
 
+    /// <summary>A one-shot effect as its prefab has it: following nothing, and in no pool until a
+    /// pool hands it out.</summary>
+    static void AddOnceAnimation(GameObject go)
+    {
+        OnceAnimation once = go.AddComponent<OnceAnimation>();
+        Object.Destroy(once.m_obFollowObject);
+        Object.Destroy(once.m_useMemPool.gameObject);
+        once.m_obFollowObject = null;
+        once.m_useMemPool = null;
+    }
+
     static void Nest(Component child, GameObject parent)
     {
         child.transform.parent = parent.transform;
     }
 
     /// <summary>The lobby's five tab objects are its five tab panels, in eMainTaps order; the
-    /// stamina meter has five pieces; in the shop, a slot's gem price sits in a group of its own
+    /// stamina meter has five pieces and the buff slots two; in the shop, a slot's gem price sits in a group of its own
     /// and each label of the detail sits on the button or panel it belongs to.</summary>
     static void BuildLobby()
     {
         UIPanelMain panel = new GameObject("GameMain").AddComponent<GameMain>().panelMain;
         Set(panel, "m_obMenu", new[] { panel.panelStaff.gameObject, panel.panelRelic.gameObject, panel.m_panelShop.gameObject, panel.panelStaffBuy.gameObject, panel.panelMission.gameObject });
+        Set(panel, "m_obBuff", Get<GameObject[]>(panel, "m_obBuff")[0..2]);
         UISprite[] meter = Get<UISprite[]>(panel, "m_obStamina")[0..5];
         Set(panel, "m_obStamina", meter);
         foreach (UISprite piece in meter)
@@ -72,10 +95,14 @@ public static class Scenes
     }
 
     /// <summary>The damage-number pools hand out copies of the damage-number prefabs; the time and
-    /// fever gauges have their art.</summary>
+    /// fever gauges have their art; the shop buff marks are two; the lanes carry their one-shot
+    /// animation.</summary>
     static void BuildBattle()
     {
         GamePlay play = new GameObject("GamePlay").AddComponent<GamePlay>();
+        Set(play.panelMain, "m_obBuff", Get<GameObject[]>(play.panelMain, "m_obBuff")[0..2]);
+        AddOnceAnimation(Get<Animation>(play.panelMain, "m_animLeft").gameObject);
+        AddOnceAnimation(Get<Animation>(play.panelMain, "m_animRight").gameObject);
         Get<UISprite>(play.panelMain, "m_sprTime").spriteName = "time_bar";
         Get<UISprite>(play.panelMain, "m_progressFever").spriteName = "fever_bar";
         foreach (MemoryPoolPrefabs pool in play.panelMain.GetComponentsInChildren<MemoryPoolPrefabs>())

@@ -47,6 +47,8 @@ public class GPlayer : MonoBehaviour
     float m_timerCriticalDamage, m_criticalDamageUp;
     float m_timerSkillPer, m_skillPerUp;
     float m_timerAttUp, m_attUp;
+    float m_timerAttUpSelf, m_attUpSelf;
+    int m_attUpSelfIdnr;
     float m_timerAttUpAttribute, m_attUpAttribute;
     int m_buffAttribute = -1;
 
@@ -81,6 +83,7 @@ public class GPlayer : MonoBehaviour
         m_timerCriticalDamage = Tick(m_timerCriticalDamage, elapsed);
         m_timerSkillPer = Tick(m_timerSkillPer, elapsed);
         m_timerAttUp = Tick(m_timerAttUp, elapsed);
+        m_timerAttUpSelf = Tick(m_timerAttUpSelf, elapsed);
         m_timerAttUpAttribute = Tick(m_timerAttUpAttribute, elapsed);
     }
 
@@ -112,7 +115,7 @@ public class GPlayer : MonoBehaviour
                 m_staffs[idnr] = new GStaff(idnr);
         }
         timerNo1MonsterAtt = timerIngoreAttFailTime = 0.0f;
-        m_timerFever = m_timerCritical = m_timerCriticalDamage = m_timerSkillPer = m_timerAttUp = m_timerAttUpAttribute = 0.0f;
+        m_timerFever = m_timerCritical = m_timerCriticalDamage = m_timerSkillPer = m_timerAttUp = m_timerAttUpSelf = m_timerAttUpAttribute = 0.0f;
         isCritical = false;
     }
 
@@ -228,11 +231,21 @@ public class GPlayer : MonoBehaviour
         m_timerSkillPer = BuffTime;
     }
 
+    /// <summary>AttackUp raises the whole team, AttackUpSelf only the staff that ran it.</summary>
     public void BeginAttUpBuff(int idnr)
     {
         iStaff db = GetStaff(idnr).db;
-        m_attUp = (db.GetSkillPoint((int)eSkillType.AttackUp) + db.GetSkillPoint((int)eSkillType.AttackUpSelf)) * 0.01f;
-        m_timerAttUp = BuffTime;
+        if (db.GetSkillPoint((int)eSkillType.AttackUp) > 0)
+        {
+            m_attUp = db.GetSkillPoint((int)eSkillType.AttackUp) * 0.01f;
+            m_timerAttUp = BuffTime;
+        }
+        if (db.GetSkillPoint((int)eSkillType.AttackUpSelf) > 0)
+        {
+            m_attUpSelfIdnr = idnr;
+            m_attUpSelf = db.GetSkillPoint((int)eSkillType.AttackUpSelf) * 0.01f;
+            m_timerAttUpSelf = BuffTime;
+        }
     }
 
     public void BeginAttUpAttribute(int idnr, int attribute)
@@ -252,6 +265,8 @@ public class GPlayer : MonoBehaviour
     {
         GStaff staff = GetStaff(idnr);
         float percent = 100.0f + GetRelicPoint(eRelic.Attack) + Active(m_timerAttUp, m_attUp);
+        if (idnr == m_attUpSelfIdnr)
+            percent += Active(m_timerAttUpSelf, m_attUpSelf);
         if (staff.db.Attribute == m_buffAttribute)
             percent += Active(m_timerAttUpAttribute, m_attUpAttribute);
         double damage = staff.attack * StaffInfo.Instance.GetTeamBonusAttPoint() * percent * 0.01 * (1.0 + combo * 0.01);

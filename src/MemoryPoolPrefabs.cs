@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A pool of instances of one prefab: GetObject hands out an inactive one or a new copy, and
-/// RefundObject takes it back by deactivating it.
+/// A pool of instances of one prefab: GetObject hands out an inactive one or a new copy, rearmed,
+/// and RefundObject takes it back by deactivating it.
 /// </summary>
 public class MemoryPoolPrefabs : MonoBehaviour
 {
@@ -21,9 +21,14 @@ public class MemoryPoolPrefabs : MonoBehaviour
             m_objects.Add(go);
         }
         go.SetActive(true);
+        // An effect is rearmed on every hand-out: one that came back keeps the spent life that sent
+        // it back, and would return again at its first update.
         OnceAnimation once;
         if (go.TryGetComponent(out once))
+        {
             once.m_useMemPool = this;
+            once.initialize();
+        }
         return go;
     }
 

@@ -116,7 +116,7 @@ public class UnityAdsManager : MonoBehaviour
         {
             m_timerStart = 0f;
             // 비디오가 시작된 후 시청 중일 때
-            if (m_startTime > 0)
+            if (m_startTime != 0)
             {
                 TimeSpan gap = GameDefine.Define.Instance.DeltaTime(m_startTime, DateTime.Now.ToBinary());
                 // gap.Seconds is the seconds part of the span (0 to 59), not TotalSeconds; a

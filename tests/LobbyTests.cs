@@ -361,6 +361,11 @@ public class LobbyTests
 
         Play.Start(data);
         Assert.False(Play.Shows("PanelTutorialBox(Clone)"));
+        GameMain._ResultNotic = "news";
+        UnityEngine.SceneManagement.SceneManager.LoadScene("GameMain");
+        Play.Wait(1f);
+        Assert.Equal("news", Play.Message());
+        Assert.Null(GameMain._ResultNotic);
     }
 
     [Fact]

@@ -19,6 +19,8 @@ public static class Play
         UnityEngine.Random.InitState(7);
         GameMain._ResultNotic = null;
         GameMain._AutoSaveData = false;
+        GameMain._isSaveRun = false;
+        GameDefine.Define._isPurchase = 0;
         UIEventListener._HookObject = null;
         InAppBilling.answerPaid = false;
         InAppBilling.owned.Clear();

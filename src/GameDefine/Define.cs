@@ -88,6 +88,7 @@ namespace GameDefine
         public static bool _enablequality;
 
         public static bool _isPause;
+        /// <summary>1 once the player has paid for a gem pack: no more ads.</summary>
         public static int _isPurchase;
         public static bool _isEnableBanner = true;
         public static eTYPE_OS _OSType = eTYPE_OS.Android;
@@ -123,6 +124,7 @@ namespace GameDefine
         static Define()
         {
             Add("CggIa", _coin); Add("CggIb", _stoneCount); Add("CggIc", _battlePoint);
+            Add("CggId", () => _isPurchase.ToString(), s => _isPurchase = int.Parse(s));
             Add("CggIe", _staffIdnr); Add("CggIf", _staffLv); Add("CggIg", _staffRebirthLv); Add("CggIh", _staffSlotCount);
             Add("CggIj", _relicIdnr); Add("CggIk", _relicLv); Add("CggIl", _relicSlotCount); Add("CggIn", _buff);
             Add("CggIp", _missionComplete); Add("CggIq", _missionLv); Add("CggIr", _killCount); Add("CggIs", _bestStageNo);

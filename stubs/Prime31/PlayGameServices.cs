@@ -88,12 +88,6 @@ namespace Prime31
             Save();
         }
 
-        public static long getBestScore(string leaderboardId)
-        {
-            object best;
-            return Table("scores").TryGetValue(leaderboardId, out best) ? Convert.ToInt64(best) : 0;
-        }
-
         public static void showAchievements()
         {
             Console.WriteLine("[play games] achievements: " + string.Join(", ", getAllAchievementMetadata().Select(a => a.achievementId + " " + a.completedSteps + "%")));
