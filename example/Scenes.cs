@@ -34,6 +34,25 @@ public static class Scenes
             UIPanelTutorial tutorial = panel.AddComponent<UIPanelTutorial>();
             Set(tutorial, "m_land", Get<GameObject[]>(tutorial, "m_land")[0..2]);
         });
+        // The mode select's start-stage row holds its three stage buttons, their labels, the page
+        // arrows and the focus.
+        Resources.RegisterPrefab("Prefabs/UI/PanelModeSelect", panel =>
+        {
+            UIPanelModeSelect select = panel.AddComponent<UIPanelModeSelect>();
+            GameObject row = Get<GameObject>(select, "m_obSkip");
+            GameObject[] buttons = Get<GameObject[]>(select, "m_btnSkip")[0..3];
+            UILabel[] labels = Get<UILabel[]>(select, "m_strSkip")[0..3];
+            Set(select, "m_btnSkip", buttons);
+            Set(select, "m_strSkip", labels);
+            for (int i = 0; i < 3; i++)
+            {
+                Nest(buttons[i].transform, row);
+                Nest(labels[i], buttons[i]);
+            }
+            Nest(Get<GameObject>(select, "m_btnLeft").transform, row);
+            Nest(Get<GameObject>(select, "m_btnRight").transform, row);
+            Nest(Get<Transform>(select, "m_focus"), row);
+        });
         Resources.RegisterPrefab("Prefabs/UI/PanelPuzzleResult", panel =>
         {
             UIPanelPuzzleResult result = panel.AddComponent<UIPanelPuzzleResult>();
@@ -51,7 +70,7 @@ public static class Scenes
     {
         FieldInfo info = target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic);
         foreach (Object blank in (System.Array)info.GetValue(target))
-            if (System.Array.IndexOf(value, blank) < 0) Object.Destroy(blank is Component ? ((Component)blank).gameObject : blank);
+            if (System.Array.IndexOf(value, blank) < 0) Object.DestroyImmediate(blank is Component ? ((Component)blank).gameObject : blank);
         info.SetValue(target, value);
     }
 
@@ -60,8 +79,8 @@ public static class Scenes
     static void AddOnceAnimation(GameObject go)
     {
         OnceAnimation once = go.AddComponent<OnceAnimation>();
-        Object.Destroy(once.m_obFollowObject);
-        Object.Destroy(once.m_useMemPool.gameObject);
+        Object.DestroyImmediate(once.m_obFollowObject);
+        Object.DestroyImmediate(once.m_useMemPool.gameObject);
         once.m_obFollowObject = null;
         once.m_useMemPool = null;
     }

@@ -305,7 +305,7 @@ public class LobbyTests
             Define._relicIdnr.SetAt(i, i + 1);
         Tap("PanelModeSelect(Clone)/m_btnExit");
         Tap("m_btnGoBattle");
-        Assert.Equal("101", Play.Text("PanelModeSelect(Clone)/m_strSkip2"));
+        Assert.Equal("101", Play.Text("m_btnSkip2/m_strSkip2"));
         Tap("PanelModeSelect(Clone)/m_btnSpecialWorld");
         Assert.Equal(Localization.Get("NotEnoughRelicSlot"), Play.Message());
 
@@ -320,7 +320,7 @@ public class LobbyTests
         Assert.Equal(Localization.Get("eErrorCode_NotEnoughStamina"), Play.Message());
 
         Define._stamina.Int = 30;
-        Tap("PanelModeSelect(Clone)/m_btnSkip1");
+        Tap("m_obSkip/m_btnSkip1");
         Tap("PanelModeSelect(Clone)/m_btnStoryMode");
         Assert.Equal(10, Define._stamina.Int);
         Play.Wait(1.5f);

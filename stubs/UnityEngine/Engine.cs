@@ -16,6 +16,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<string, Action>> s_scenes = new List<KeyValuePair<string, Action>>();
         static readonly List<Invocation> s_invokes = new List<Invocation>();
         static readonly List<Coroutine> s_endOfFrame = new List<Coroutine>();
+        static readonly List<Object> s_toDestroy = new List<Object>();
         static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
         static int s_pendingScene = -1;
 
@@ -36,8 +37,8 @@ namespace UnityEngine
         /// <summary>Destroys every object, forgets the scenes and restarts the clock (tests start from here).</summary>
         public static void Reset()
         {
-            foreach (GameObject go in s_roots.ToArray()) Object.Destroy(go);
-            s_roots.Clear(); s_behaviours.Clear(); s_scenes.Clear(); s_invokes.Clear(); s_endOfFrame.Clear();
+            foreach (GameObject go in s_roots.ToArray()) Object.DestroyImmediate(go);
+            s_roots.Clear(); s_behaviours.Clear(); s_scenes.Clear(); s_invokes.Clear(); s_endOfFrame.Clear(); s_toDestroy.Clear();
             s_pendingScene = -1; activeScene = -1;
             Time.Reset();
         }
@@ -197,6 +198,8 @@ namespace UnityEngine
             if (co.waitFor is WaitForEndOfFrame) s_endOfFrame.Add(co);
         }
 
+        internal static void DestroyLater(Object obj) { if (!s_toDestroy.Contains(obj)) s_toDestroy.Add(obj); }
+
         internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat)
         {
             s_invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + delay, repeat = repeat });
@@ -302,6 +305,9 @@ namespace UnityEngine
             Coroutine[] eof = s_endOfFrame.ToArray();
             s_endOfFrame.Clear();
             foreach (Coroutine co in eof) { co.waitFor = null; Step(co); }
+            Object[] doomed = s_toDestroy.ToArray();
+            s_toDestroy.Clear();
+            foreach (Object obj in doomed) Object.DestroyImmediate(obj);
             Input.EndFrame();
             if (s_pendingScene >= 0) LoadNow();
             PlayerPrefs.Save();
@@ -316,7 +322,7 @@ namespace UnityEngine
         {
             int index = s_pendingScene;
             s_pendingScene = -1;
-            foreach (GameObject go in s_roots.ToArray()) if (!go.m_keep) Object.Destroy(go);
+            foreach (GameObject go in s_roots.ToArray()) if (!go.m_keep) Object.DestroyImmediate(go);
             activeScene = index;
             s_scenes[index].Value();
         }

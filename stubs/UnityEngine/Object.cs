@@ -31,8 +31,12 @@ namespace UnityEngine
         public override int GetHashCode() { return base.GetHashCode(); }
         public override string ToString() { return name; }
 
-        public static void Destroy(Object obj) { if (!IsNull(obj)) obj.OnDestroyed(); }
-        public static void DestroyImmediate(Object obj) { Destroy(obj); }
+        /// <summary>An object or component goes at the end of the frame, as in Unity.</summary>
+        public static void Destroy(Object obj)
+        {
+            if (obj is GameObject || obj is Component) Engine.DestroyLater(obj); else DestroyImmediate(obj);
+        }
+        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) obj.OnDestroyed(); }
         internal virtual void OnDestroyed() { m_destroyed = true; }
 
         public static void DontDestroyOnLoad(Object target)
