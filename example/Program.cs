@@ -110,7 +110,7 @@ public static class Program
             if (go.TryGetComponent(out sprite) && (sprite.spriteName.Length > 0 || sprite.fillAmount < 1f || sprite.color.r < 1f))
                 text += " [" + sprite.spriteName + (sprite.fillAmount < 1f ? string.Format(" {0:0.##}", sprite.fillAmount) : "") + (sprite.color.r < 1f ? " grey" : "") + "]";
             if (go.TryGetComponent(out texture) && texture.mainTexture != null)
-                text += " [texture " + texture.mainTexture.name + "]";
+                text += " [texture " + (texture.mainTexture.name.Length > 0 ? texture.mainTexture.name : texture.mainTexture.width + "x" + texture.mainTexture.height) + "]";
             if (go.TryGetComponent(out button))
                 text += button.enabled ? " (button)" : " (button, disabled)";
             // A prefab's copy, and a blank object standing for a piece of art, show by name.

@@ -10,11 +10,18 @@ using Xunit;
 
 public static class Play
 {
+    /// <summary>Starts the game on the data in dataPath, or on none.</summary>
     public static string Start(string dataPath = null)
     {
+        if (dataPath == null)
+        {
+            foreach (string old in Directory.GetDirectories(Path.GetTempPath(), "game-test-*"))
+                Directory.Delete(old, true);
+            dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        }
         Engine.Reset();
         Engine.throwExceptions = true;
-        Application.persistentDataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Application.persistentDataPath = dataPath;
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         UnityEngine.Random.InitState(7);
         GameMain._ResultNotic = null;

@@ -187,10 +187,11 @@ namespace UnityEngine
 
         public static string root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
-        /// <summary>The host's prefab data: the first builder whose path prefix matches completes the template.</summary>
-        public static void RegisterPrefab(string pathPrefix, Action<GameObject> build)
+        /// <summary>The host's prefab data: the first builder whose path matches (a path ending in "/"
+        /// matches the prefabs of that folder) completes the template.</summary>
+        public static void RegisterPrefab(string path, Action<GameObject> build)
         {
-            s_prefabs.Add(new KeyValuePair<string, Action<GameObject>>(pathPrefix, build));
+            s_prefabs.Add(new KeyValuePair<string, Action<GameObject>>(path, build));
         }
 
         public static Object Load(string path)
@@ -204,7 +205,7 @@ namespace UnityEngine
             {
                 GameObject go = new GameObject(name, true);
                 foreach (KeyValuePair<string, Action<GameObject>> p in s_prefabs)
-                    if (path.StartsWith(p.Key)) { p.Value(go); break; }
+                    if (path == p.Key || p.Key.EndsWith("/") && path.StartsWith(p.Key)) { p.Value(go); break; }
                 found = go;
             }
             else if (file.EndsWith(".png") || file.EndsWith(".jpg"))
