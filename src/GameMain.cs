@@ -39,16 +39,6 @@ public class GameMain : GameScene
         }
     }
 
-    void OnEnable()
-    {
-        UnityAdsManager.UnityAdsVideoCompleted += OnVideoCompleted;
-    }
-
-    void OnDisable()
-    {
-        UnityAdsManager.UnityAdsVideoCompleted -= OnVideoCompleted;
-    }
-
     void Start()
     {
         AudioManager.Instance.PlayBGA("lobby");
@@ -175,7 +165,7 @@ public class GameMain : GameScene
     }
 
     /// <summary>The shop's videos: slot 0 gives gems, slot 1 fills stamina; both start the cooldown.</summary>
-    void OnVideoCompleted(bool isSuccess, int index)
+    protected override void OnVideoCompleted(bool isSuccess, int index)
     {
         if (!isSuccess || index > 1)
             return;

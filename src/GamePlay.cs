@@ -21,22 +21,12 @@ public class GamePlay : GameScene
         m_obFeverFire.SetActive(false);
     }
 
-    void OnEnable()
-    {
-        UnityAdsManager.UnityAdsVideoCompleted += OnVideoCompleted;
-    }
-
-    void OnDisable()
-    {
-        UnityAdsManager.UnityAdsVideoCompleted -= OnVideoCompleted;
-    }
-
     void Start()
     {
         AudioManager.Instance.PlayBGA("battle");
     }
 
-    void OnVideoCompleted(bool isSuccess, int index)
+    protected override void OnVideoCompleted(bool isSuccess, int index)
     {
         if (isSuccess)
             onVideoComplete(index);

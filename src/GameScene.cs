@@ -13,6 +13,21 @@ public class GameScene : MonoBehaviour
     Dictionary<string, GameObject> m_panels = new Dictionary<string, GameObject>();
     Dictionary<string, MemoryPoolPrefabs> m_pools = new Dictionary<string, MemoryPoolPrefabs>();
 
+    void OnEnable()
+    {
+        UnityAdsManager.UnityAdsVideoCompleted += OnVideoCompleted;
+    }
+
+    void OnDisable()
+    {
+        UnityAdsManager.UnityAdsVideoCompleted -= OnVideoCompleted;
+    }
+
+    /// <summary>A rewarded video has finished: the scene gives what the video at that index pays.</summary>
+    protected virtual void OnVideoCompleted(bool isSuccess, int index)
+    {
+    }
+
     /// <summary>
     /// Creates the panel from its prefab the first time (named "name(Clone)"), activates it and
     /// returns its T. isTop brings it in front of the other panels.

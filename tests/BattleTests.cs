@@ -29,6 +29,17 @@ public class BattleTests
         s_presses = 0;
     }
 
+    /// <summary>A new player with one level-10 staff into the first special world, past its notice.</summary>
+    static void FirstSpecialWorld()
+    {
+        Play.Start();
+        Define._bestStageNo.Int = 20;
+        Define._staffIdnr.SetAt(0, 6);
+        Define._staffLv.SetAt(0, 10);
+        Special();
+        Play.Message();
+    }
+
     static UISprite Sprite(string path) { return Program.Find(path).GetComponent<UISprite>(); }
 
     static string Slot(string side) { return "m_tex" + side + Math.Min(s_presses, 1); }
@@ -111,12 +122,7 @@ public class BattleTests
     [Fact]
     public void B2_SpecialBattleRunsItsTenStagesInOrderRefillingTheTimeAndIsCleared()
     {
-        Play.Start();
-        Define._bestStageNo.Int = 20;
-        Define._staffIdnr.SetAt(0, 6);
-        Define._staffLv.SetAt(0, 10);
-        Special();
-        Play.Message();
+        FirstSpecialWorld();
         Assert.True(Play.Shows("Enemy101(Clone)"));
         Assert.Equal(new[] { 1f, 0f, 0f }, new[] { Sprite("m_sprTime").color.r, Sprite("m_sprTime").color.g, Sprite("m_sprTime").color.b });
 
@@ -448,12 +454,7 @@ public class BattleTests
     [Fact]
     public void ASpecialWorldThatRunsOutOfTimePaysOnlyCoinsAndBattlePoints()
     {
-        Play.Start();
-        Define._bestStageNo.Int = 20;
-        Define._staffIdnr.SetAt(0, 6);
-        Define._staffLv.SetAt(0, 10);
-        Special();
-        Play.Message();
+        FirstSpecialWorld();
         Hit();
         Assert.Equal(200, GEnemy.Instance.hpPointMax);
         Play.Wait(21f);

@@ -225,7 +225,7 @@ public class LobbyTests
         Tap("m_panelShop/m_btnBuy");
         Tap("PanelMessageBox(Clone)/m_btnOK");
         Assert.NotEqual(0, Define._buff.At(0));
-        Assert.Equal("(button, disabled)", Play.Screen().Contains("m_panelShop/m_btnBuy: (button, disabled)") ? "(button, disabled)" : "");
+        Assert.Contains("m_panelShop/m_btnBuy: (button, disabled)", Play.Screen());
         Assert.True(Play.Shows("panelMain/m_obBuff0"));
 
         Tap("m_panelShop/04");
