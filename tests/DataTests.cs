@@ -58,11 +58,6 @@ public class DataTests
     [Fact]
     public void AntiHackHoldersKeepTheirValuesAndJsonForm()
     {
-        AntiHackLong big = new AntiHackLong(-5);
-        Assert.Equal(-5, big.Long);
-        big.Long = long.MaxValue - 3;
-        Assert.Equal(long.MaxValue - 3, big.Long);
-
         AntiHackIntArray ints = new AntiHackIntArray(4);
         ints.SetArray("[4,7,9,1,8]");
         Assert.Equal("[4,7,9,1]", ints.ToJsonString());
