@@ -265,6 +265,7 @@ public class BattleTests
     public void B5_ANewBestIsSubmittedAndItsScreenshotIsSharedOnFacebookAndTwitter()
     {
         Play.Start();
+        Prime31.PlayGameServices.authenticate();
         StoryRun(null, 3);
         Assert.Equal(3, Define._bestStageNo.Int);
         Assert.True(Play.Shows("m_obNewRecord0"));

@@ -10,7 +10,7 @@ using Xunit;
 
 public static class Play
 {
-    /// <summary>Starts the game on the data in dataPath, or on none.</summary>
+    /// <summary>Starts the game on the data in dataPath, or on none and with a new cloud folder.</summary>
     public static string Start(string dataPath = null)
     {
         if (dataPath == null)
@@ -18,6 +18,7 @@ public static class Play
             foreach (string old in Directory.GetDirectories(Path.GetTempPath(), "game-test-*"))
                 Directory.Delete(old, true);
             dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            Server.cloudFolder = dataPath + "-cloud";
         }
         Engine.Reset();
         Engine.throwExceptions = true;

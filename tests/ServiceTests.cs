@@ -123,21 +123,34 @@ public class ServiceTests
         Assert.Contains("[play games] achievements", Printed(() => Play.Tap("m_btnAchievement")));
         Assert.Contains("[play games] leaderboards", Printed(() => Play.Tap("m_btnRanking")));
 
+        Define._coin.Long = 1234;
         Define._stoneCount.Int = 42;
+        Define._staffIdnr.SetAt(1, 3);
+        Define._relicIdnr.SetAt(0, 3);
+        Define._missionComplete.SetAt(0, 1);
+        AchievementManager.Instance.IncrementAchievement(AchievementManager.KillStage100Boss, 150);
+        Func<string> progress = () => string.Join(" ", Define._staffIdnr.ToJsonString(), Define._relicIdnr.ToJsonString(), Define._missionComplete.ToJsonString());
+        string onA = progress();
         Play.Tap("m_btnDataSave");
         Assert.EndsWith("Save your data to the server?", Play.Text("m_strContent"));
         Play.Tap("m_btnOK");
         Play.Wait(1f);
         Assert.Equal("Data saved.", Play.Message());
 
-        Define._stoneCount.Int = 7;
+        // Another device (data folder B) signs in to the same account, reports from zero, and loads A's save.
+        string b = Play.Start(data + "-B");
+        SignIn();
+        AchievementManager.Instance.IncrementAchievement(AchievementManager.KillStage100Boss, 10);
         GameMain lobby = GameMain.Instance;
         Play.Tap("m_btnDataLoad");
         Assert.EndsWith("Current progress will be replaced.", Play.Text("m_strContent"));
         Play.Tap("m_btnOK");
         Play.Wait(3.5f);
         Assert.False(lobby);
-        Assert.Equal("42", Play.Text("m_strStone"));
+        Assert.Equal(new[] { "1234", "42" }, new[] { Play.Text("m_strCoin"), Play.Text("m_strStone") });
+        Assert.Equal(onA, progress());
+        Play.Start(b);
+        Assert.Equal(new[] { 100, 150 }, new[] { Current(AchievementManager.KillStage100Boss), Current(AchievementManager.KillStage200Boss) });
 
         Play.Tap("m_btnOption");
         Play.Tap("m_btnDataLoad");

@@ -1,7 +1,8 @@
-// Stand-in for the Play Game Services plugin: a player starts signed out and is signed in when
-// asked; achievement steps, reveals and the best score per leaderboard are kept, with the sign-in,
-// in a file under Application.persistentDataPath, so the game can read them back. Native screens
-// are printed.
+// Stand-in for the Play Game Services plugin: a device starts signed out and is signed in when
+// asked (kept, with the account's player id, in a file under Application.persistentDataPath). The
+// one account (its player id, achievement steps, which never go down, reveals, and the best score
+// per leaderboard of a signed-in player) is kept in a file in the server stand-in's cloud folder,
+// the same for every device, so the game can read it back. Native screens are printed.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,7 +25,8 @@ namespace Prime31
         static Dictionary<string, object> s_state;
         static string s_loadedFrom;
 
-        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playgames.json"); } }
+        static string FilePath { get { return Path.Combine(Server.cloudFolder, "playgames.json"); } }
+        static string SignedInFile { get { return Path.Combine(Application.persistentDataPath, "playgames-signed-in"); } }
 
         static Dictionary<string, object> State
         {
@@ -44,23 +46,27 @@ namespace Prime31
 
         static void Save()
         {
-            Directory.CreateDirectory(Application.persistentDataPath);
+            Directory.CreateDirectory(Server.cloudFolder);
             File.WriteAllText(FilePath, MiniJSON.Json.Serialize(State));
         }
 
         public static void authenticate()
         {
             if (isSignedIn()) return;
-            State["playerId"] = "g" + new System.Random().Next(100000000, 999999999);
+            if (!State.ContainsKey("playerId")) State["playerId"] = "g" + new System.Random().Next(100000000, 999999999);
             Save();
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(SignedInFile, (string)State["playerId"]);
             Console.WriteLine("[play games] signed in as " + State["playerId"]);
         }
 
-        public static bool isSignedIn() { return State.ContainsKey("playerId"); }
-        public static string getLocalPlayerId() { return isSignedIn() ? (string)State["playerId"] : string.Empty; }
+        public static bool isSignedIn() { return File.Exists(SignedInFile); }
+        public static string getLocalPlayerId() { return isSignedIn() ? File.ReadAllText(SignedInFile) : string.Empty; }
 
         public static void setAchievementSteps(string achievementId, int numSteps)
         {
+            object had;
+            if (Table("steps").TryGetValue(achievementId, out had) && Convert.ToInt64(had) >= numSteps) return;
             Table("steps")[achievementId] = (long)Math.Min(numSteps, 100);
             Save();
         }
@@ -83,6 +89,7 @@ namespace Prime31
         public static void submitScore(string leaderboardId, long score)
         {
             object best;
+            if (!isSignedIn()) return;
             if (Table("scores").TryGetValue(leaderboardId, out best) && Convert.ToInt64(best) >= score) return;
             Table("scores")[leaderboardId] = score;
             Save();

@@ -1,7 +1,8 @@
 // Stand-in for the studio's game server, serving this one game: saved game data is kept per player in files
-// under Application.persistentDataPath/server, and the more-games list is read from the server's
-// data folder (Server/Data beside the program), its images served as file:// addresses. Answers
-// come through the callback within the frames that the host runs; offline, every request fails.
+// in the cloud folder (the setting STANDIN_CLOUD, default ./cloud; outside the device's data folder,
+// so another device reaches it), and the more-games list is read from the server's data folder
+// (Server/Data beside the program), its images served as file:// addresses. Answers come through
+// the callback within the frames that the host runs; offline, every request fails.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,11 +16,14 @@ public class Server
     static Server s_instance;
     public static Server Instance { get { return s_instance ?? (s_instance = new Server()); } }
 
+    /// <summary>The folder shared by every device: the saved games here, the Play Games account too.</summary>
+    public static string cloudFolder = Environment.GetEnvironmentVariable("STANDIN_CLOUD") ?? Path.Combine(Environment.CurrentDirectory, "cloud");
+
     static string DataFolder { get { return Path.Combine(AppContext.BaseDirectory, "Server", "Data"); } }
 
     static string SaveFile(string userId)
     {
-        return Path.Combine(Application.persistentDataPath, "server", Uri.EscapeDataString(userId) + ".json");
+        return Path.Combine(cloudFolder, "server", Uri.EscapeDataString(userId) + ".json");
     }
 
     static void Answer(ResponseDelegate callback, Func<string> work)
