@@ -37,9 +37,8 @@ public class UIPanelMissionComplete : UIPanelBasic
 
     public void Show(StaticData.iMission db)
     {
-        // The timer is not reset here, so a banner shown again while visible may hide sooner than
-        // three seconds.
         this.transform.localPosition = Vector3.zero;
+        m_timerHide = 0;
         m_portrait.spriteName = "mission_icon" + db.Type.ToString("D2");
         if (db.NextIndex == 0 && db.Lv == 1)
         {

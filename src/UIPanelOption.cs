@@ -182,8 +182,7 @@ public class UIPanelOption : UIPanelBasic
 
 		if(Define.Instance.isSignedGameCenter() == false) 
 		{
-			// Unlike save, this prompt has no callback, so confirming it does not start sign-in.
-			GameMain.Instance.ShowOneButtonMessagebox(Localization.Get((Define._OSType==eTYPE_OS.IOS)?"NeedLoginGameCenter":"NeedLoginPlayGame"), null);
+			GameMain.Instance.ShowOneButtonMessagebox(Localization.Get((Define._OSType==eTYPE_OS.IOS)?"NeedLoginGameCenter":"NeedLoginPlayGame"), new Define.voidDelegate(CallbackNeedLogin));
 			return;
 		}
 

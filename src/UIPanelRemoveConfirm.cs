@@ -75,13 +75,13 @@ public class UIPanelRemoveConfirm :UIPanelBasic
     }
 
     /// <summary>
-    /// Refund equals every upgrade cost paid from level 0 up to lv, priced at the staff's rebirth
-    /// level.
+    /// Refund equals every upgrade cost paid from level 1 (the hired level) up to lv, priced at the
+    /// staff's rebirth level.
     /// </summary>
     long GetRefundCoin(iStaff db, int lv, int tLv)
     {
         long refund         = 0;
-        for (int i = 0; i < lv; i++) 
+        for (int i = 1; i < lv; i++) 
         {
             refund	+= db.GetUpgradeCost(i, tLv);
         }

@@ -54,9 +54,8 @@ public class UIPanelShop : MonoBehaviour {
     }
 
     /// <summary>
-    /// The label counts down from 20 minutes, but the slot is reset once 10 minutes have passed, so
-    /// the shown time never drops below 10:00. Example: 605 seconds elapsed gives 1195 remaining,
-    /// shown as 19:55.
+    /// The label counts down from 20 minutes, and the slot is reset once 20 minutes have passed.
+    /// Example: 605 seconds elapsed gives 595 remaining, shown as 09:55.
     /// </summary>
     private void UpdateVideoTime() {
         long videoLastTime = GameDefine.Define._videoLastTime.At(m_current);
@@ -70,7 +69,7 @@ public class UIPanelShop : MonoBehaviour {
             // stays.
             if(remainSeconds >= 0) m_strRemainVideoTime.text = string.Format("{0:00}:{1:00}", minutes, seconds);
 
-            if(deltaTime.TotalSeconds >= TimeSpan.FromMinutes(10).TotalSeconds) {
+            if(deltaTime.TotalSeconds >= TimeSpan.FromMinutes(20).TotalSeconds) {
                 // Zero means "no cooldown", which re-enables the video button on the next
                 // SetShopInfo.
                 GameDefine.Define._videoLastTime.SetAt(m_current, 0);

@@ -119,9 +119,7 @@ public class UnityAdsManager : MonoBehaviour
             if (m_startTime != 0)
             {
                 TimeSpan gap = GameDefine.Define.Instance.DeltaTime(m_startTime, DateTime.Now.ToBinary());
-                // gap.Seconds is the seconds part of the span (0 to 59), not TotalSeconds; a
-                // 70-second gap reads 10.
-                if (gap.Seconds >= 10)
+                if (gap.TotalSeconds >= 10)
                 {
                     m_startTime = 0;
                     // 비디오 강제 중지
@@ -201,7 +199,10 @@ public class UnityAdsManager : MonoBehaviour
         UnityAdsVideoSuccess = funcSuccess;
         m_videoIndex = index;
         if (m_isEnable == false)
+        {
+            onFailedVideo();
             return;
+        }
 
         // 광고 보기 아이템 리스트가 없다면
         if (m_arrAds.Count <= 0)
@@ -233,10 +234,12 @@ public class UnityAdsManager : MonoBehaviour
         {
             // Reached only when every network is locked; GameMain is used when it exists,
             // otherwise GamePlay.
+            onFailedVideo();
             GameMain.Instance.ShowOneButtonMessagebox(Localization.Get("VideoAdsTomorrow"), null);
         }
         else
         {
+            onFailedVideo();
             GamePlay.Instance.ShowOneButtonMessagebox(Localization.Get("VideoAdsTomorrow"), null);
         }
     }
@@ -288,6 +291,7 @@ public class UnityAdsManager : MonoBehaviour
         // Chartboost has no availability check here; load failure arrives later through
         // didFailToLoadRewardedVideo.
         m_startTime = DateTime.Now.ToBinary();
+        m_isSuccessChartboost = false;
         UnityAdsVideoFailed = funcFailed;
         UnityAdsVideoSuccess = funcSuccess;
         ChartboostSDK.Chartboost.showRewardedVideo(ChartboostSDK.CBLocation.Default);
@@ -378,8 +382,6 @@ public class UnityAdsManager : MonoBehaviour
     }
     void didCompleteRewardedVideo(ChartboostSDK.CBLocation location, int code)
     {
-        // Never reset after a success, so a later close without completion still counts as
-        // success.
         m_isSuccessChartboost = true;
     }
     void onAdStartedEventVungle()

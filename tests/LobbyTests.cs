@@ -135,7 +135,7 @@ public class LobbyTests
         Assert.Equal(new[] { 1, 3, 0 }, Define._staffIdnr.ToIntArray()[0..3]);
         Assert.Equal(6, Define._stoneCount.Int);
         StaticData.iStaff removed = StaticData.StaffInfo.Instance.GetInfo[1];
-        Assert.Equal(removed.GetUpgradeCost(0, 0) + removed.GetUpgradeCost(1, 0) + removed.GetUpgradeCost(2, 0), Define._coin.Long);
+        Assert.Equal(removed.GetUpgradeCost(1, 0) + removed.GetUpgradeCost(2, 0), Define._coin.Long);
 
         Tap("panelStaff/01/m_btnSlot");
         Tap("panelStaff/m_btnRemove");
@@ -264,10 +264,14 @@ public class LobbyTests
         Assert.Equal("Lv2", Play.Text("panelMission/m_obContent/m_strLv"));
 
         Tap("panelMission/06");
-        Tap("panelMission/m_obGetReward");
+        Define._killCount.Int = 200;
+        Play.Tap("panelMission/m_obGetReward");
         Assert.Equal(2, Define._missionComplete.At(6));
         Assert.Equal(Localization.Get("RewardComplete"), Play.Text("panelMission/m_strRewardName"));
         Assert.Contains("panelMission/m_obGetReward: (button, disabled)", Play.Screen());
+        // Hunter Lv.2, done at the claim, has its banner for three seconds.
+        Play.Wait(2.9f);
+        Assert.True(Play.Shows("PanelMissionComplete(Clone)"));
     }
 
     [Fact]

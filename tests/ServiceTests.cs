@@ -59,18 +59,24 @@ public class ServiceTests
     static int ImageWidth(string entry) { return Program.Find(entry + "/m_tex").GetComponent<UITexture>().mainTexture.width; }
 
     [Fact]
-    public void ShopVideoPaysAndCountsDown_OfflineGemPacksAndHackingToolAreRefused()
+    public void ShopVideoPaysAndCountsDownTwentyMinutesAcrossARestart_OfflineGemPacksAndHackingToolAreRefused()
     {
-        Play.Start();
-        Define._stamina.Int = 30;
+        string data = Play.Start();
         Play.Tap("m_btnShop");
         Play.Tap("m_btnVideo");
         Play.Wait(1.5f);
         Assert.Equal("5", Play.Text("m_strStone"));
+        Play.Start(data);
+        Define._stamina.Int = 30;
+        Play.Tap("m_btnShop");
         Assert.Contains("m_btnVideo: (button, disabled)", Play.Screen());
-        Define._videoLastTime.SetAt(0, DateTime.Now.AddSeconds(-65).ToBinary());
+        Assert.Matches("^(20:00|19:59)$", Play.Text("m_strRemainVideoTime"));
+        Define._videoLastTime.SetAt(0, DateTime.Now.AddSeconds(-605).ToBinary());
         Play.Wait(1.1f);
-        Assert.Matches("^18:5[45]$", Play.Text("m_strRemainVideoTime"));
+        Assert.Matches("^09:5[45]$", Play.Text("m_strRemainVideoTime"));
+        Define._videoLastTime.SetAt(0, DateTime.Now.AddMinutes(-20).ToBinary());
+        Play.Wait(1.1f);
+        Assert.Equal("Watch video", Play.Text("m_strRemainVideoTime"));
 
         Play.Tap("m_panelShop/01");
         Play.Tap("m_btnVideo");
@@ -79,11 +85,15 @@ public class ServiceTests
         Assert.Matches("^(20:00|19:59)$", Play.Text("m_strRemainVideoTime"));
 
         Application.internetReachability = NetworkReachability.NotReachable;
-        Define._videoLastTime.SetAt(0, 0);
         Play.Tap("m_panelShop/m_obContent");
         Play.Tap("m_btnVideo");
         Assert.Equal("No network connection.", Play.Message());
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        // As when the game started offline: the video manager is off and says so.
+        typeof(UnityAdsManager).GetField("m_isEnable", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(UnityAdsManager.Instance, false);
+        Play.Wait(0.5f);
+        Play.Tap("m_btnVideo");
+        Assert.Equal("No video is available right now.", Play.Message());
 
         Play.Tap("m_panelShop/07");
         Play.Tap("m_btnBuyStone");
@@ -117,7 +127,7 @@ public class ServiceTests
         Play.Tap("m_btnOption");
         Assert.All(overlays, o => Assert.True(Play.Shows(o), o));
 
-        Play.Tap("m_btnAchievement");
+        Play.Tap("m_btnDataLoad");
         Assert.Equal("Please sign in to Google Play Games.", Play.Message());
         Play.Wait(0.5f);
         Assert.Contains("[play games] achievements", Printed(() => Play.Tap("m_btnAchievement")));
@@ -213,7 +223,7 @@ public class ServiceTests
             {
                 Play.Tap("m_btnVideo");
                 Play.Wait(1.5f);
-                Define._videoLastTime.SetAt(0, DateTime.Now.AddMinutes(-10).ToBinary());
+                Define._videoLastTime.SetAt(0, DateTime.Now.AddMinutes(-20).ToBinary());
                 Play.Wait(1f);
             }
         });
@@ -269,6 +279,7 @@ public class ServiceTests
             Play.Wait(0.5f);
             Assert.DoesNotContain("[vungle]", Printed(() => Play.Tap("m_btnVideo")));
             Assert.Equal("No more videos today. Please try again later.", Play.Message());
+            Assert.False(Play.Shows("m_sprLoading"));
             PlayerPrefs.SetString("DggC", DateTime.Now.AddMinutes(-minutes).ToBinary().ToString());
         }
         Play.Wait(0.5f);
@@ -278,25 +289,34 @@ public class ServiceTests
     }
 
     [Fact]
-    public void AVideoThatNeverReportsIsStoppedAfterTenSeconds()
+    public void AVideoThatNeverReportsIsStoppedAfterTenSeconds_OneClosedEarlyDoesNotPay()
     {
         Play.Start();
         foreach (string key in new[] { "DggA", "DggC", "DggD" })
             PlayerPrefs.SetString(key, DateTime.Now.ToBinary().ToString());
+        Play.Tap("m_btnShop");
+        Play.Tap("m_btnVideo");
+        Play.Wait(1.5f);
+        Define._videoLastTime.SetAt(0, 0);
+        Play.Tap("m_panelShop/m_obContent");
         ChartboostSDK.Chartboost.reports = false;
         try
         {
-            Play.Tap("m_btnShop");
+            Play.Tap("m_btnVideo");
+            typeof(UnityAdsManager).GetMethod("didCloseRewardedVideoChartboost", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(UnityAdsManager.Instance, new object[] { ChartboostSDK.CBLocation.Default });
+            Assert.Equal("No video is available right now.", Play.Message());
+            Play.Wait(0.5f);
             Play.Tap("m_btnVideo");
             FieldInfo started = typeof(UnityAdsManager).GetField("m_startTime", BindingFlags.NonPublic | BindingFlags.Instance);
-            foreach (int seconds in new[] { 9, 11 })
+            // 61 seconds, whose seconds part is 1.
+            foreach (int seconds in new[] { 9, 61 })
             {
                 Assert.False(Play.Shows("PanelMessageBox(Clone)"));
                 started.SetValue(UnityAdsManager.Instance, DateTime.Now.AddSeconds(-seconds).ToBinary());
                 Play.Wait(1.1f);
             }
             Assert.Equal("No video is available right now.", Play.Message());
-            Assert.Equal(0, Define._stoneCount.Int);
+            Assert.Equal(5, Define._stoneCount.Int);
         }
         finally { ChartboostSDK.Chartboost.reports = true; }
     }
@@ -327,26 +347,5 @@ public class ServiceTests
             Assert.Empty(InAppBilling.owned);
         }
         finally { Define._isPurchase = 0; }
-    }
-
-    [Fact]
-    public void TheVideoCooldownOutlivesARestartAndEndsAtTenMinutes()
-    {
-        string data = Play.Start();
-        Play.Tap("m_btnShop");
-        Play.Tap("m_btnVideo");
-        Play.Wait(1.5f);
-        Play.Start(data);
-        Play.Tap("m_btnShop");
-        foreach (int seconds in new[] { 599, 600 })
-        {
-            Assert.Contains("m_btnVideo: (button, disabled)", Play.Screen());
-            Assert.Matches(seconds == 599 ? "^(20:00|19:59)$" : "^10:0[01]$", Play.Text("m_strRemainVideoTime"));
-            Define._videoLastTime.SetAt(0, DateTime.Now.AddSeconds(-seconds).ToBinary());
-            Play.Wait(1.1f);
-        }
-        Assert.Contains("m_btnVideo: (button)", Play.Screen());
-        Assert.Equal("Watch video", Play.Text("m_strRemainVideoTime"));
-        Assert.Equal("5", Play.Text("m_strStone"));
     }
 }
