@@ -11,6 +11,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -31,7 +32,8 @@ public static class Program
         Engine.Run(1.5f);
 
         string line;
-        while ((line = Console.ReadLine()) != null)
+        // The game's own Application.Quit ends the program after the frame that asked for it.
+        while (!Application.quitRequested && (line = Console.ReadLine()) != null)
         {
             line = line.Trim();
             if (line.Length == 0 || line.StartsWith("#"))
@@ -83,7 +85,7 @@ public static class Program
     public static bool Tap(string path, bool click)
     {
         GameObject target = Find(path);
-        if (target == null)
+        if (target == null || !Reachable(target.transform))
             return false;
         target.SendMessage("OnPress", true);
         target.SendMessage("OnPress", false);
@@ -91,6 +93,23 @@ public static class Program
             target.SendMessage("OnClick");
         Engine.Frame();
         return true;
+    }
+
+    /// <summary>Whether a tap reaches the object: while popups that GameScene.GetEnablePanelCount
+    /// counts are open, the topmost of them (the last active in sibling order) takes every tap
+    /// outside it, as its full-screen collider does in the player.</summary>
+    static bool Reachable(Transform target)
+    {
+        GameScene scene = UnityEngine.Object.FindObjectOfType<GameScene>();
+        if (scene == null || scene.GetEnablePanelCount() == 0)
+            return true;
+        Dictionary<string, GameObject> panels = (Dictionary<string, GameObject>)typeof(GameScene).GetField("m_panels", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scene);
+        GameObject top = Screen().Select(kv => kv.Value).Last(go => panels.ContainsValue(go)
+            && !(go.TryGetComponent(out UIPanelBasic panel) && (panel is UIPanelNoticBox || panel is UIPanelMissionComplete)));
+        for (; target != null; target = target.parent)
+            if (target == top.transform)
+                return true;
+        return false;
     }
 
     /// <summary>The screen: each active label, sprite, button and prefab copy with its path.</summary>

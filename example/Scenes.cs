@@ -35,7 +35,7 @@ public static class Scenes
             Set(tutorial, "m_land", Get<GameObject[]>(tutorial, "m_land")[0..2]);
         });
         // The mode select's start-stage row holds its three stage buttons, their labels, the page
-        // arrows and the focus.
+        // arrows and the focus; the special world's lock sits on its button.
         Resources.RegisterPrefab("Prefabs/UI/PanelModeSelect", panel =>
         {
             UIPanelModeSelect select = panel.AddComponent<UIPanelModeSelect>();
@@ -52,12 +52,15 @@ public static class Scenes
             Nest(Get<GameObject>(select, "m_btnLeft").transform, row);
             Nest(Get<GameObject>(select, "m_btnRight").transform, row);
             Nest(Get<Transform>(select, "m_focus"), row);
+            Nest(Get<GameObject>(select, "m_obSpecialLock").transform, Get<GameObject>(select, "m_btnSpecialWorld"));
         });
         Resources.RegisterPrefab("Prefabs/UI/PanelPuzzleResult", panel =>
         {
             UIPanelPuzzleResult result = panel.AddComponent<UIPanelPuzzleResult>();
             Set(result, "m_obNewRecord", Get<GameObject[]>(result, "m_obNewRecord")[0..3]);
         });
+        // The more-games entry template is off until the list is filled.
+        Resources.RegisterPrefab("Prefabs/UI/PanelMoreGame", panel => panel.AddComponent<UIPanelMoreGame>().m_contents.gameObject.SetActive(false));
     }
 
     static T Get<T>(object target, string field)
@@ -90,9 +93,18 @@ public static class Scenes
         child.transform.parent = parent.transform;
     }
 
+    /// <summary>Nests the owner's widgets named by fields under its group object.</summary>
+    static void Nest(object owner, string group, params string[] fields)
+    {
+        foreach (string field in fields)
+            Nest(Get<Component>(owner, field), Get<GameObject>(owner, group));
+    }
+
     /// <summary>The lobby's five tab objects are its five tab panels, in eMainTaps order; the
     /// stamina meter has five pieces and the buff slots two; in the shop, a slot's gem price sits in a group of its own
-    /// and each label of the detail sits on the button or panel it belongs to.</summary>
+    /// and each label of the detail sits on the button or panel it belongs to; in the staff and hire
+    /// panels each label sits in the group or on the button that hides it; the slot selection marker
+    /// is named "Chose".</summary>
     static void BuildLobby()
     {
         UIPanelMain panel = new GameObject("GameMain").AddComponent<GameMain>().panelMain;
@@ -111,6 +123,14 @@ public static class Scenes
         Nest(Get<UILabel>(shop, "m_strRemainVideoTime"), Get<GameObject>(shop, "m_btnVideo"));
         Nest(Get<UILabel>(shop, "m_strCost"), Get<GameObject>(shop, "m_btnBuy"));
         Nest(Get<UILabel>(shop, "m_strBuyCost"), Get<GameObject>(shop, "m_btnBuyStone"));
+        Get<GameObject>(panel, "m_obSlotChoose").name = "Chose";
+        UIPanelStaffContent staffSlot = Get<GameObject>(panel.panelStaff, "m_obContent").GetComponent<UIPanelStaffContent>();
+        Nest(staffSlot, "m_obGrade", "m_strLv", "m_strTranscendLv", "m_strGrade");
+        Nest(staffSlot, "m_obAdd", "m_strSlotBuyCost");
+        UIPanelStaffBuyContent hireSlot = Get<GameObject>(panel.panelStaffBuy, "m_obContent").GetComponent<UIPanelStaffBuyContent>();
+        Nest(hireSlot, "m_obGrade", "m_strGrade");
+        Nest(hireSlot, "m_obBuy", "m_strCost", "m_sprCost");
+        Nest(panel.panelStaffBuy, "m_btnBuy", "m_strBuyCost", "m_sprBuyCost");
     }
 
     /// <summary>The damage-number pools hand out copies of the damage-number prefabs; the time and

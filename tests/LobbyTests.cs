@@ -91,7 +91,7 @@ public class LobbyTests
         Tap("panelStaff/m_btnRebirth");
         Assert.Equal(1, Define._staffRebirthLv.At(0));
         Assert.Equal(40, Define._battlePoint.Int);
-        Assert.Equal("Lv10/20", Play.Text("panelStaff/m_obContent/m_strLv"));
+        Assert.Equal("Lv10/20", Play.Text("panelStaff/m_obContent/m_obGrade/m_strLv"));
         Play.Wait(1.1f);
         Assert.Equal(Localization.Get("TranscendMsg"), Play.Message());
     }
@@ -166,7 +166,7 @@ public class LobbyTests
         Assert.Equal(Localization.Get("TeamBonusMsg", "1.1"), Play.Message());
 
         Tap("panelStaffBuy/08/m_btnSlot");
-        Assert.Contains("panelStaffBuy/m_sprBuyCost: [room_jem]", Play.Screen());
+        Assert.Contains("panelStaffBuy/m_btnBuy/m_sprBuyCost: [room_jem]", Play.Screen());
         Tap("panelStaffBuy/m_btnBuy");
         Tap("PanelMessageBox(Clone)/m_btnOK");
         Assert.Equal(9, Define._staffIdnr.At(2));
