@@ -30,6 +30,7 @@ public class UIPanelLanguageSelect : UIPanelBasic
 	
     void OnEnable()
     {
+        m_select = GameDefine.Define._language;
         SetCheckObject(GameDefine.Define._language);
     }
 

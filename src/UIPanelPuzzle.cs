@@ -421,8 +421,9 @@ public class UIPanelPuzzle : UIPanelBasic
         m_startStage = m_mode == eBattleMode.Story ? _BeginStage : 0;
         // StopGame must run before the buttons are enabled and the first enemy is created, because
         // it rebuilds the lanes and clears the counters.
-        StopGame(_BeginStage);
+        // GPlayer is reset first, so the lanes are laid without the last round's fever.
         GPlayer.Instance.Initialize();
+        StopGame(_BeginStage);
         UpdateLabel();
         ActiveBuff();
         m_isPuzzlePlay = true;
@@ -715,6 +716,7 @@ public class UIPanelPuzzle : UIPanelBasic
             m_timerLimit = m_timerLimitMax;
             m_timerComboBeadTime = 3.0f;
             GameDefine.Define.Instance.save_information("CggJg", false);
+            UpdateLabel();
         }
     }
     public void ComboMiss()
@@ -722,6 +724,7 @@ public class UIPanelPuzzle : UIPanelBasic
         GameDefine.Define._isPause = false;
         m_feverPoint = 0.0f;
         m_comboCount.Int = 0;
+        m_obCombo.ShowCombo(0);
         // The damage is avoided while the ignore timer runs, or by a percentage roll.
         if (GPlayer.Instance.timerIngoreAttFailTime > 0.0f || Random.Range(0, 100) < GPlayer.Instance.GetLastAttFailDefensePercent())
         {
@@ -844,11 +847,12 @@ public class UIPanelPuzzle : UIPanelBasic
                     // For example, damage 1000 with SkillPoint 250 (2.5 after the first scaling)
                     // deals 2500.
                     long addDmg = (long)(damage * skillPoint);
-                    bool isRet = GEnemy.Instance.SetDamage(addDmg);
-                    if (isRet)
+                    // Paid before the damage, as a kill raises the stage.
+                    if (GEnemy.Instance.hpPoint > 0 && GEnemy.Instance.hpPoint <= System.Math.Max(addDmg, 1))
                     {
                         EnemyKilled();
                     }
+                    GEnemy.Instance.SetDamage(addDmg);
                     ShowDamageText(addDmg, false, true);
                 }
                 break;
@@ -951,14 +955,14 @@ public class UIPanelPuzzle : UIPanelBasic
         GamePlay.Instance.play_wave("notic01");
     }
     /// <summary>
-    /// Reads the zero-based stage before NextStage increments it, so the boss rates apply when
-    /// m_stageNo is a multiple of 10 or 100, including 0.
+    /// Runs before NextStage raises the stage, and pays by the shown stage (the special world's
+    /// StageNo), so the boss rates apply on every 10th and 100th stage.
     /// </summary>
     public void EnemyKilled()
     {
         if (m_mode == eBattleMode.Story)
         {
-            int stageno = m_stageNo.Int;
+            int stageno = m_stageNo.Int + 1;
             bool getStone = false;
 
             int battlepoint = GPlayer.Instance.GetBattlePointOfReward(stageno);
@@ -996,7 +1000,7 @@ public class UIPanelPuzzle : UIPanelBasic
         else
         {
             StaticData.iSpecialWorld specWrd = m_specWrd;
-            int stageno = m_stageNo.Int;
+            int stageno = specWrd.StageNo;
             int battlepoint = specWrd.Battlepoint;
             long point = specWrd.Coin;
             point = GPlayer.Instance.GetLastObtainCoin(point, stageno % 10 == 0);

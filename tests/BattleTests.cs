@@ -85,7 +85,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void B1_StoryBattleDamagesOnHitsPunishesMissesFillsFeverAndEndsOnTime()
+    public void B1_StoryBattleDamagesOnHitsPunishesMissesFillsFeverPaysTheBossDoubleAndEndsOnTime()
     {
         Play.Start();
         AudioSource.played.Clear();
@@ -101,6 +101,7 @@ public class BattleTests
         float before = Time();
         Miss();
         Assert.InRange(before - Time(), 0.1f, 0.13f);
+        Assert.Equal("", Play.Text("m_obCombo/m_strCombo"));
         long hp = GEnemy.Instance.hpPoint;
         Hit();
         Assert.Equal(hp, GEnemy.Instance.hpPoint);
@@ -111,12 +112,18 @@ public class BattleTests
             Hit();
         Assert.Equal("20", Play.Text("m_obCombo/m_strCombo"));
         Assert.All(Enumerable.Range(0, 10), row => Assert.Equal(Sprite("m_texLeft" + row + "/m_sprFood").spriteName, Sprite("m_texRight" + row + "/m_sprFood").spriteName));
+        while (Sprite("m_progressHP").spriteName != "hp_boss")
+            Hit();
+        while (Sprite("m_progressHP").spriteName == "hp_boss")
+            Hit();
 
         Play.Wait(40f);
         Assert.True(Play.Shows("PanelPuzzleResult(Clone)"));
         Assert.Equal(Define._coin.Long.ToString(), Play.Text("PanelPuzzleResult(Clone)/m_strCoin"));
-        Assert.NotEqual("0", Play.Text("PanelPuzzleResult(Clone)/m_strCoin"));
-        Assert.Equal(AudioSource.played.Count(sound => sound == "play holystone"), Define._stoneCount.Int);
+        // Stages 1 to 9 pay 5 + 2 x stage coins, one of them killed by staff 1's double-attack skill;
+        // the boss at stage 10 pays its 25 twice and drops a stone at its odds.
+        Assert.Equal(185, Define._coin.Long);
+        Assert.Equal(new[] { 1, 1 }, new[] { AudioSource.played.Count(sound => sound == "play holystone"), Define._stoneCount.Int });
     }
 
     [Fact]
@@ -157,7 +164,7 @@ public class BattleTests
 
         ComboOfHundredThenMiss("x1");
         Play.Tap("m_btnContinue");
-        Assert.Equal(2, Define._beadCount.Int);
+        Assert.Equal("2", Play.Text("m_strComboBead"));
         Assert.Equal(1f, Time());
         Play.Wait(1.2f);
         Miss();
@@ -185,7 +192,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void B4_PauseButtonAndBackKeyPauseResumeContinuesAndStopGoesToTheLobby()
+    public void B4_PauseButtonAndBackKeyPauseResumeContinuesAndStopGoesToTheLobbyLeavingNoFever()
     {
         Play.Start();
         Story();
@@ -205,11 +212,14 @@ public class BattleTests
         Assert.False(Play.Shows("PanelPause(Clone)"));
         Assert.False(Define._isPause);
 
+        GPlayer.Instance.BeginFeverMode();
         Play.Back();
         Play.Tap("m_btnGameStop");
         Play.Wait(1.5f);
         Assert.NotNull(GameMain.Instance);
         Assert.True(Play.Shows("m_btnGoBattle"));
+        Story();
+        Assert.All(Enumerable.Range(0, 10), row => Assert.NotEqual(Sprite("m_texLeft" + row + "/m_sprFood").spriteName, Sprite("m_texRight" + row + "/m_sprFood").spriteName));
     }
 
     /// <summary>A story battle from the start point on skip button skip (none: stage 1) by a team
@@ -300,7 +310,7 @@ public class BattleTests
         Assert.Equal(13, Define._relicIdnr.At(0));
         Assert.Equal(1, Define._relicHaveCount.Int);
         Assert.Equal(new long[] { 0, 0 }, new[] { Define._buff.At(0), Define._buff.At(1) });
-        // Ten kills of 60 coins and 5 battle points, the first at the boss rate, doubled by the buffs.
+        // Ten kills of 60 coins and 5 battle points, the boss at stage 10 at double, doubled by the buffs.
         Assert.Equal(1320, Define._coin.Long);
         Assert.Equal(110, Define._battlePoint.Int);
         Assert.Equal(1320, Define._bestCoin.Long);
@@ -462,7 +472,7 @@ public class BattleTests
         Assert.False(Play.Shows("PanelSpecialResult(Clone)/m_sprReward"));
         Assert.Equal(0, Define._stoneCount.Int);
         Assert.Equal(0, Define._specialWorldClearNo.Int);
-        Assert.Equal("60", Play.Text("PanelSpecialResult(Clone)/m_strCoin"));
-        Assert.Equal(60, Define._coin.Long);
+        Assert.Equal("30", Play.Text("PanelSpecialResult(Clone)/m_strCoin"));
+        Assert.Equal(30, Define._coin.Long);
     }
 }

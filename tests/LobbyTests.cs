@@ -287,6 +287,10 @@ public class LobbyTests
         Play.Start(Application.persistentDataPath);
         Assert.Equal(1, Define._language);
         Assert.Equal("Korean", Localization.language);
+        Tap("m_btnOption");
+        Tap("PanelOption(Clone)/m_btnLanguage");
+        Tap("PanelLanguageSelect(Clone)/m_btnOK");
+        Assert.False(Play.Shows("PanelMessageBox(Clone)"));
     }
 
     [Fact]
