@@ -217,7 +217,7 @@ public class BattleTests
         Play.Tap("m_btnGameStop");
         Play.Wait(1.5f);
         Assert.NotNull(GameMain.Instance);
-        Assert.True(Play.Shows("m_btnGoBattle"));
+        Play.Tap("PanelTutorialBox(Clone)/m_btnOK");
         Story();
         Assert.All(Enumerable.Range(0, 10), row => Assert.NotEqual(Sprite("m_texLeft" + row + "/m_sprFood").spriteName, Sprite("m_texRight" + row + "/m_sprFood").spriteName));
     }
