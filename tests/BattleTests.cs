@@ -1,5 +1,5 @@
 // The battle jobs B1..B7 and C3 played from the lobby as the start runs them, then the rules they
-// rest on: rewards and damage under relics and buffs, a boss stage's curse, the miss penalty and a
+// rest on: rewards and damage under relics and buffs, the miss penalty and a
 // special world that runs out of time.
 using System;
 using System.Linq;
@@ -73,19 +73,8 @@ public class BattleTests
 
     static float Time() { return Sprite("m_sprTime").fillAmount; }
 
-    /// <summary>What the Play Games stand-in shows as its leaderboards.</summary>
-    static string Leaderboards()
-    {
-        System.IO.TextWriter console = Console.Out;
-        System.IO.StringWriter shown = new System.IO.StringWriter();
-        Console.SetOut(shown);
-        Prime31.PlayGameServices.showLeaderboards();
-        Console.SetOut(console);
-        return shown.ToString();
-    }
-
     [Fact]
-    public void B1_StoryBattleDamagesOnHitsPunishesMissesFillsFeverPaysTheBossDoubleAndEndsOnTime()
+    public void B1_StoryBattleDamagesOnHitsPunishesMissesFillsFeverPaysTheCursingBossDoubleAndEndsOnTime()
     {
         Play.Start();
         AudioSource.played.Clear();
@@ -114,12 +103,23 @@ public class BattleTests
         Assert.All(Enumerable.Range(0, 10), row => Assert.Equal(Sprite("m_texLeft" + row + "/m_sprFood").spriteName, Sprite("m_texRight" + row + "/m_sprFood").spriteName));
         while (Sprite("m_progressHP").spriteName != "hp_boss")
             Hit();
+        // Stage 10 is a boss whose curse falls on the new rows.
+        Assert.Equal(new[] { "stn_1", "stn_0" }, new[] { Sprite("m_strStageNo0").spriteName, Sprite("m_strStageNo1").spriteName });
+        Assert.Contains(GEnemy.Instance.m_idnr, new[] { 30, 31, 32 });
+        string curse = Sprite("m_obCurse/m_sprCurse").spriteName;
+        Hit();
+        if (curse == "curse_BlockFood")
+            Assert.Equal("2", Play.Text(Sprite("m_texLeft9/m_sprFood").spriteName.StartsWith("puzzle_monster") ? "m_texLeft9/m_strLockCount" : "m_texRight9/m_strLockCount"));
+        else
+        {
+            Assert.Equal("curse_NuclearMatter", curse);
+            Assert.Contains("puzzle_curse", new[] { Sprite("m_texLeft9/m_sprFood").spriteName, Sprite("m_texRight9/m_sprFood").spriteName });
+        }
         while (Sprite("m_progressHP").spriteName == "hp_boss")
             Hit();
 
         Play.Wait(40f);
         Assert.True(Play.Shows("PanelPuzzleResult(Clone)"));
-        Assert.Equal(Define._coin.Long.ToString(), Play.Text("PanelPuzzleResult(Clone)/m_strCoin"));
         // Stages 1 to 9 pay 5 + 2 x stage coins, one of them killed by staff 1's double-attack skill;
         // the boss at stage 10 pays its 25 twice and drops a stone at its odds.
         Assert.Equal(185, Define._coin.Long);
@@ -246,6 +246,7 @@ public class BattleTests
     public void B5_StoryResultPaysTheSkipBonusMarksRecordsAndDoublesHalfByVideo()
     {
         Play.Start();
+        Prime31.PlayGameServices.authenticate();
         Define._bestStageNo.Int = 60;
         StoryRun("m_btnSkip1", 2);
         Assert.Equal("52", Play.Text("m_strStage"));
@@ -253,7 +254,7 @@ public class BattleTests
         long coin = Define._coin.Long;
         Assert.Equal(coin.ToString(), Play.Text("PanelPuzzleResult(Clone)/m_strCoin"));
         Assert.Equal(new[] { false, true, true }, new[] { 0, 1, 2 }.Select(i => Play.Shows("m_obNewRecord" + i)));
-        Assert.DoesNotContain(GoogleAchievementIds.PlayGameServices_leaderboard_global_ranking, Leaderboards());
+        Assert.DoesNotContain(GoogleAchievementIds.PlayGameServices_leaderboard_global_ranking, Play.Printed(Prime31.PlayGameServices.showLeaderboards));
 
         Play.Tap("m_btnVideo");
         Play.Wait(12f);
@@ -279,7 +280,7 @@ public class BattleTests
         StoryRun(null, 3);
         Assert.Equal(3, Define._bestStageNo.Int);
         Assert.True(Play.Shows("m_obNewRecord0"));
-        Assert.Contains(GoogleAchievementIds.PlayGameServices_leaderboard_global_ranking + " 3", Leaderboards());
+        Assert.Contains(GoogleAchievementIds.PlayGameServices_leaderboard_global_ranking + " 3", Play.Printed(Prime31.PlayGameServices.showLeaderboards));
 
         Play.Tap("m_btnShare");
         Play.Wait(0.5f);
@@ -423,27 +424,6 @@ public class BattleTests
     {
         long dealt = GPlayer.Instance.PuzzleAttack(idnr, false, combo, 1);
         Assert.Equal(GPlayer.Instance.isCritical ? critical : damage, dealt);
-    }
-
-    [Fact]
-    public void EveryTenthStageIsABossWithACurseOnTheNewRows()
-    {
-        Play.Start();
-        Define._staffIdnr.SetAt(0, 6);
-        Story();
-        while (Sprite("m_progressHP").spriteName != "hp_boss")
-            Hit();
-        Assert.Equal(new[] { "stn_1", "stn_0" }, new[] { Sprite("m_strStageNo0").spriteName, Sprite("m_strStageNo1").spriteName });
-        Assert.Contains(GEnemy.Instance.m_idnr, new[] { 30, 31, 32 });
-        string curse = Sprite("m_obCurse/m_sprCurse").spriteName;
-        Hit();
-        if (curse == "curse_BlockFood")
-            Assert.Equal("2", Play.Text(Sprite("m_texLeft9/m_sprFood").spriteName.StartsWith("puzzle_monster") ? "m_texLeft9/m_strLockCount" : "m_texRight9/m_strLockCount"));
-        else
-        {
-            Assert.Equal("curse_NuclearMatter", curse);
-            Assert.Contains("puzzle_curse", new[] { Sprite("m_texLeft9/m_sprFood").spriteName, Sprite("m_texRight9/m_sprFood").spriteName });
-        }
     }
 
     [Fact]

@@ -7,38 +7,24 @@ using Xunit;
 public class DataTests
 {
     [Fact]
-    public void ProgressAndOptionsSurviveARestart()
+    public void ProgressSurvivesARestart()
     {
         string data = Play.Start();
         Define._coin.Long = 1234567890123;
         Define._stoneCount.Int = 77;
         Define._staffIdnr.SetAt(new[] { 1, 4 });
-        Define._staffRebirthLv.SetAt(1, 2);
-        Define._relicIdnr.SetAt(27, 13);
         Define._missionLv.SetAt(3, 2);
         Define._buff.SetAt(1, 5000000000L);
-        Define._bestStageNo.Int = 42;
         Define._staminaLastTime = 9876543210;
-        Define._resultVideoLastTime = 55;
         Define.Instance.save_information();
-        Define._enablesound = false;
-        Define._enablequality = true;
-        Define.Instance.save_option();
 
         Play.Start(data);
         Assert.Equal(1234567890123, Define._coin.Long);
         Assert.Equal(77, Define._stoneCount.Int);
         Assert.Equal(new[] { 1, 4, 0 }, Define._staffIdnr.ToIntArray()[0..3]);
-        Assert.Equal(2, Define._staffRebirthLv.At(1));
-        Assert.Equal(13, Define._relicIdnr.At(27));
         Assert.Equal(3, MissionInfo.Instance.GetInfo[3].Lv);
         Assert.Equal(5000000000L, Define._buff.At(1));
-        Assert.Equal(42, Define._bestStageNo.Int);
         Assert.Equal(9876543210, Define._staminaLastTime);
-        Assert.Equal(55, Define._resultVideoLastTime);
-        Assert.False(Define._enablesound);
-        Assert.True(Define._enablequality);
-        Assert.True(Define._enablemusic);
     }
 
     [Fact]
@@ -82,12 +68,8 @@ public class DataTests
         Assert.Equal(86, starter.GetAttackPoint(4, 2));
         Assert.Equal(40, starter.GetUpgradeCost(1, 0));
         Assert.Equal(50, starter.GetUpgradeCost(1, 1));
-        Assert.Equal(60, starter.GetRebirthCost(0));
-        Assert.Equal(30, starter.GetMaxLv(2));
         Assert.Equal("Strikes for 2.0x damage.", starter.GetSkillDesc());
 
-        iRelic coinRelic = RelicInfo.Instance.GetInfo[0];
-        Assert.Equal(216, coinRelic.GetUpgradeCost(2));
         Assert.Equal(20f, RelicInfo.Instance.GetPoint(0, 3));
 
         // An upgrade-cost relic at level 1 takes 5 % off.

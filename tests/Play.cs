@@ -56,6 +56,16 @@ public static class Play
         Engine.Frame();
     }
 
+    /// <summary>What the stand-ins printed while the action ran.</summary>
+    public static string Printed(Action action)
+    {
+        TextWriter was = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try { action(); } finally { Console.SetOut(was); }
+        return output.ToString();
+    }
+
     public static string Screen() { return string.Join("\n", Program.ScreenLines()); }
 
     public static bool Shows(string path) { return Program.Find(path) != null; }

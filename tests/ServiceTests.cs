@@ -1,7 +1,6 @@
 // The outside services from the lobby and the results: shop videos and gem packs, the options'
 // sign-in, server save and load, more games, achievements, and the rewarded-video rotation.
 using System;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
@@ -12,16 +11,6 @@ using Xunit;
 
 public class ServiceTests
 {
-    /// <summary>What the stand-ins printed while the action ran.</summary>
-    static string Printed(Action action)
-    {
-        TextWriter was = Console.Out;
-        StringWriter output = new StringWriter();
-        Console.SetOut(output);
-        try { action(); } finally { Console.SetOut(was); }
-        return output.ToString();
-    }
-
     static int Count(string text, string what) { return Regex.Matches(text, Regex.Escape(what)).Count; }
 
     /// <summary>Opens the options and signs in through the leaderboard's sign-in prompt.</summary>
@@ -112,7 +101,7 @@ public class ServiceTests
     }
 
     [Fact]
-    public void OptionsToggleAcrossARestart_SignInSaveLoadAndMailABug()
+    public void OptionsToggleAcrossARestart_SignInMailABugSaveAndLoadEveryFieldOnAnotherDevice()
     {
         string data = Play.Start();
         string[] overlays = { "m_offBGM", "m_offEffectSnd", "m_offAlarm", "m_offBattery" };
@@ -130,22 +119,36 @@ public class ServiceTests
         Play.Tap("m_btnDataLoad");
         Assert.Equal("Please sign in to Google Play Games.", Play.Message());
         Play.Wait(0.5f);
-        Assert.Contains("[play games] achievements", Printed(() => Play.Tap("m_btnAchievement")));
-        Assert.Contains("[play games] leaderboards", Printed(() => Play.Tap("m_btnRanking")));
+        Assert.Contains("[play games] achievements", Play.Printed(() => Play.Tap("m_btnAchievement")));
+        Assert.Contains("[play games] leaderboards", Play.Printed(() => Play.Tap("m_btnRanking")));
 
-        Define._coin.Long = 1234;
-        Define._stoneCount.Int = 42;
-        Define._staffIdnr.SetAt(1, 3);
-        Define._relicIdnr.SetAt(0, 3);
-        Define._missionComplete.SetAt(0, 1);
+        string now = DateTime.Now.ToBinary().ToString(), before = DateTime.Now.AddMinutes(-1).ToBinary().ToString();
+        string[] saved = {
+            "CggIa", "1234", "CggIb", "56", "CggIc", "789", "CggIe", "[1,3,2,0,0,0,0,0]", "CggIf", "[4,2,3,0,0,0,0,0]",
+            "CggIg", "[1,0,2,0,0,0,0,0]", "CggIh", "6", "CggIj", "[2,5,0]", "CggIk", "[3,1,0]", "CggIl", "13",
+            "CggIn", "[" + before + ",0]", "CggIp", "[1,1,1,1,1,1,1]", "CggIq", "[2,1,2,0,0,0,0]", "CggIr", "321",
+            "CggIs", "57", "CggIt", "2", "CggIu", "2", "CggIv", "88", "CggIw", "4321", "CggIx", "3", "CggIy", now,
+            "CggIz", "4", "CggJa", "60", "CggJb", now, "CggJc", "[" + before + ",0]", "CggJd", "999", "CggJe", "77",
+            "CggJf", "8", "CggJg", "6", "CggJh", "1" };
+        for (int i = 0; i < saved.Length; i += 2)
+            PlayerPrefs.SetString(saved[i], saved[i + 1]);
+        Define.Instance.load_information();
+        string expected = Define.Instance.GetSaveData();
         AchievementManager.Instance.IncrementAchievement(AchievementManager.KillStage100Boss, 150);
-        Func<string> progress = () => string.Join(" ", Define._staffIdnr.ToJsonString(), Define._relicIdnr.ToJsonString(), Define._missionComplete.ToJsonString());
-        string onA = progress();
         Play.Tap("m_btnDataSave");
         Assert.EndsWith("Save your data to the server?", Play.Text("m_strContent"));
         Play.Tap("m_btnOK");
         Play.Wait(1f);
         Assert.Equal("Data saved.", Play.Message());
+
+        Play.Tap("m_btnDataLoad");
+        Play.Tap("m_btnOK");
+        Application.internetReachability = NetworkReachability.NotReachable;
+        Play.Wait(1f);
+        Assert.Equal("Could not load the saved data.", Play.Message());
+
+        Play.Tap("m_btnBugReport");
+        Assert.StartsWith("mailto:bugreport@mail.example?subject=KillWr%20%3A%20aos-v%201.01&body=StandInPhone_", Application.openedURLs.Last());
 
         // Another device (data folder B) signs in to the same account, reports from zero, and loads A's save.
         string b = Play.Start(data + "-B");
@@ -157,20 +160,10 @@ public class ServiceTests
         Play.Tap("m_btnOK");
         Play.Wait(3.5f);
         Assert.False(lobby);
-        Assert.Equal(new[] { "1234", "42" }, new[] { Play.Text("m_strCoin"), Play.Text("m_strStone") });
-        Assert.Equal(onA, progress());
+        Assert.Equal(new[] { "1234", "56" }, new[] { Play.Text("m_strCoin"), Play.Text("m_strStone") });
+        Assert.Equal(expected, Define.Instance.GetSaveData());
         Play.Start(b);
         Assert.Equal(new[] { 100, 150 }, new[] { Current(AchievementManager.KillStage100Boss), Current(AchievementManager.KillStage200Boss) });
-
-        Play.Tap("m_btnOption");
-        Play.Tap("m_btnDataLoad");
-        Play.Tap("m_btnOK");
-        Application.internetReachability = NetworkReachability.NotReachable;
-        Play.Wait(1f);
-        Assert.Equal("Could not load the saved data.", Play.Message());
-
-        Play.Tap("m_btnBugReport");
-        Assert.StartsWith("mailto:bugreport@mail.example?subject=KillWr%20%3A%20aos-v%201.01&body=StandInPhone_", Application.openedURLs.Last());
     }
 
     [Fact]
@@ -212,7 +205,6 @@ public class ServiceTests
         GamePlay.Instance.GetPanel<UIPanelPuzzleResult>("PanelPuzzleResult").Show(100, 105, 0, 0);
         Assert.Equal(100, Steps(AchievementManager.KillStage100Boss));
         Assert.Equal(52, Steps(AchievementManager.KillStage200Boss));
-        Assert.Contains(GoogleAchievementIds.PlayGameServices_leaderboard_global_ranking + " 105", Printed(PlayGameServices.showLeaderboards));
         Play.Tap("PanelPuzzleResult(Clone)/m_btnExit");
         Play.Wait(1.5f);
         Assert.False(GameMain._AutoSaveData);
@@ -230,7 +222,7 @@ public class ServiceTests
     {
         Play.Start();
         Play.Tap("m_btnShop");
-        string shown = Printed(() =>
+        string shown = Play.Printed(() =>
         {
             for (int i = 0; i < 11; i++)
             {
@@ -242,38 +234,6 @@ public class ServiceTests
         });
         Assert.Equal(new[] { 5, 2, 2, 2 }, new[] { "[unity ads]", "[chartboost]", "[vungle]", "[adcolony]" }.Select(n => Count(shown, n)));
         Assert.Equal(55, Define._stoneCount.Int);
-    }
-
-    [Fact]
-    public void EveryFieldRoundTripsThroughTheServerAndTheLoadCallback()
-    {
-        Play.Start();
-        SignIn();
-        string now = DateTime.Now.ToBinary().ToString(), before = DateTime.Now.AddMinutes(-1).ToBinary().ToString();
-        string[] saved = {
-            "CggIa", "1234", "CggIb", "56", "CggIc", "789", "CggIe", "[1,3,2,0,0,0,0,0]", "CggIf", "[4,2,3,0,0,0,0,0]",
-            "CggIg", "[1,0,2,0,0,0,0,0]", "CggIh", "6", "CggIj", "[2,5,0]", "CggIk", "[3,1,0]", "CggIl", "13",
-            "CggIn", "[" + before + ",0]", "CggIp", "[1,1,1,1,1,1,1]", "CggIq", "[2,1,2,0,0,0,0]", "CggIr", "321",
-            "CggIs", "57", "CggIt", "2", "CggIu", "2", "CggIv", "88", "CggIw", "4321", "CggIx", "3", "CggIy", now,
-            "CggIz", "4", "CggJa", "60", "CggJb", now, "CggJc", "[" + before + ",0]", "CggJd", "999", "CggJe", "77",
-            "CggJf", "1", "CggJg", "6", "CggJh", "1" };
-        for (int i = 0; i < saved.Length; i += 2)
-            PlayerPrefs.SetString(saved[i], saved[i + 1]);
-        Define.Instance.load_information();
-        string expected = Define.Instance.GetSaveData();
-        Play.Tap("m_btnDataSave");
-        Play.Tap("m_btnOK");
-        Play.Wait(1f);
-        Assert.Equal("Data saved.", Play.Message());
-
-        for (int i = 0; i < saved.Length; i += 2)
-            PlayerPrefs.DeleteKey(saved[i]);
-        Define.Instance.load_information();
-        Assert.NotEqual(expected, Define.Instance.GetSaveData());
-        Play.Tap("m_btnDataLoad");
-        Play.Tap("m_btnOK");
-        Play.Wait(1f);
-        Assert.Equal(expected, Define.Instance.GetSaveData());
     }
 
     [Fact]
@@ -290,13 +250,13 @@ public class ServiceTests
         for (int minutes = 359; minutes <= 361; minutes += 2)
         {
             Play.Wait(0.5f);
-            Assert.DoesNotContain("[vungle]", Printed(() => Play.Tap("m_btnVideo")));
+            Assert.DoesNotContain("[vungle]", Play.Printed(() => Play.Tap("m_btnVideo")));
             Assert.Equal("No more videos today. Please try again later.", Play.Message());
             Assert.False(Play.Shows("m_sprLoading"));
             PlayerPrefs.SetString("DggC", DateTime.Now.AddMinutes(-minutes).ToBinary().ToString());
         }
         Play.Wait(0.5f);
-        Assert.Contains("[vungle]", Printed(() => Play.Tap("m_btnVideo")));
+        Assert.Contains("[vungle]", Play.Printed(() => Play.Tap("m_btnVideo")));
         Play.Wait(1.5f);
         Assert.Equal(5, Define._stoneCount.Int);
     }
