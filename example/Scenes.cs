@@ -119,10 +119,10 @@ public static class Scenes
         GameObject price = new GameObject("m_obPrice");
         Nest(price.transform, shopSlot);
         Nest(Get<UILabel>(shopSlot.GetComponent<UIPanelShopContent>(), "m_strCost"), price);
-        Nest(Get<UILabel>(shop, "m_strHaveNum"), Get<GameObject>(shop, "m_obHaveItem"));
-        Nest(Get<UILabel>(shop, "m_strRemainVideoTime"), Get<GameObject>(shop, "m_btnVideo"));
-        Nest(Get<UILabel>(shop, "m_strCost"), Get<GameObject>(shop, "m_btnBuy"));
-        Nest(Get<UILabel>(shop, "m_strBuyCost"), Get<GameObject>(shop, "m_btnBuyStone"));
+        Nest(shop, "m_obHaveItem", "m_strHaveNum");
+        Nest(shop, "m_btnVideo", "m_strRemainVideoTime");
+        Nest(shop, "m_btnBuy", "m_strCost");
+        Nest(shop, "m_btnBuyStone", "m_strBuyCost");
         Get<GameObject>(panel, "m_obSlotChoose").name = "Chose";
         UIPanelStaffContent staffSlot = Get<GameObject>(panel.panelStaff, "m_obContent").GetComponent<UIPanelStaffContent>();
         Nest(staffSlot, "m_obGrade", "m_strLv", "m_strTranscendLv", "m_strGrade");

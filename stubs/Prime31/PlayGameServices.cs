@@ -53,8 +53,11 @@ namespace Prime31
         public static void authenticate()
         {
             if (isSignedIn()) return;
-            if (!State.ContainsKey("playerId")) State["playerId"] = "g" + new System.Random().Next(100000000, 999999999);
-            Save();
+            if (!State.ContainsKey("playerId"))
+            {
+                State["playerId"] = "g" + new System.Random().Next(100000000, 999999999);
+                Save();
+            }
             Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(SignedInFile, (string)State["playerId"]);
             Console.WriteLine("[play games] signed in as " + State["playerId"]);
