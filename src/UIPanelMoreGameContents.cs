@@ -46,6 +46,9 @@ public class UIPanelMoreGameContents : MonoBehaviour
         {
             WWW www = new WWW(url);
             yield return www;
+            // A failed download caches nothing, so the next opening asks for the image again.
+            if (!string.IsNullOrEmpty(www.error))
+                break;
             // The loader resizes the placeholder to the downloaded image and fills it.
             www.LoadImageIntoTexture((Texture2D)m_tex.mainTexture);
             GameDefine.Define.Instance.SaveImageToLocal(url, (Texture2D)m_tex.mainTexture);

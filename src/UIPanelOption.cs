@@ -73,7 +73,7 @@ public class UIPanelOption : UIPanelBasic
 		OnIn();
 	}
 	
-	void FixedUpdate()
+	void Update()
 	{
 		UpdateBackSpaceKey();
 	}
@@ -198,58 +198,66 @@ public class UIPanelOption : UIPanelBasic
 	
 	/// <summary>
 	/// On success the response must be a JSON object whose "GameData" string decompresses to
-	/// another JSON object holding every key read below. A missing key throws KeyNotFoundException
-	/// and a non-numeric value FormatException; fields already assigned then stay changed, nothing
-	/// is saved and the scene is not reloaded.
+	/// another JSON object holding every key read below. Data that can't be read (a missing key, a
+	/// non-numeric value, no JSON) leaves the device's saved data in place and shows the load error.
 	/// </summary>
 	void LoadGameDataCallback(bool is_success, int error_code, string responcse_data)
 	{
 		GameMain.Instance.ShowLoadingBar(false);
 		if(is_success == true)
 		{
-			Dictionary<string, object> dict = Prime31.Json.decode(responcse_data) as Dictionary<string, object>;
-			string gameData = Define.GetUnCompressed(dict["GameData"].ToString());
+			try
+			{
+				Dictionary<string, object> dict = Prime31.Json.decode(responcse_data) as Dictionary<string, object>;
+				string gameData = Define.GetUnCompressed(dict["GameData"].ToString());
 
-			Dictionary<string, object> dictGameData = Prime31.Json.decode(gameData) as Dictionary<string, object>;
-			Define._coin.Long = long.Parse(dictGameData["CggIa"].ToString());
-			Define._stoneCount.Int = int.Parse(dictGameData["CggIb"].ToString());
-			Define._battlePoint.Int = int.Parse(dictGameData["CggIc"].ToString());
-			Define._staffIdnr.SetArray(dictGameData["CggIe"].ToString());
-			Define._staffLv.SetArray(dictGameData["CggIf"].ToString());
-			Define._staffSlotCount.Int = int.Parse(dictGameData["CggIh"].ToString());
-			Define._staffRebirthLv.SetArray(dictGameData["CggIg"].ToString());
-			Define._relicIdnr.SetArray(dictGameData["CggIj"].ToString());
-			Define._relicLv.SetArray(dictGameData["CggIk"].ToString());
-			Define._beadCount.Int = int.Parse(dictGameData["CggJg"].ToString());
-			Define._buff.SetArray(dictGameData["CggIn"].ToString());
-			Define._relicSlotCount.Int = int.Parse(dictGameData["CggIl"].ToString());
-			Define._missionComplete.SetArray(dictGameData["CggIp"].ToString());
-			Define._missionLv.SetArray(dictGameData["CggIq"].ToString());
-			Define._killCount.Int = int.Parse(dictGameData["CggIr"].ToString());
-			Define._bestStageNo.Int = int.Parse(dictGameData["CggIs"].ToString());
-			Define._rebirthCount.Int = int.Parse(dictGameData["CggIt"].ToString());
-			Define._relicHaveCount.Int = int.Parse(dictGameData["CggIu"].ToString());
-			Define._comboGreatestCount.Int = int.Parse(dictGameData["CggIv"].ToString());
-			Define._comboCumulateCount.Int = int.Parse(dictGameData["CggIw"].ToString());
-			Define._snsShareCount.Int = int.Parse(dictGameData["CggIx"].ToString());
-			// _lastConnectTime, _staminaLastTime and _staffOpenFloor are plain fields, assigned
-			// directly rather than through .Int or .Long.
-			Define._lastConnectTime = long.Parse(dictGameData["CggIy"].ToString());
-			Define._connectContinueDay.Int = int.Parse(dictGameData["CggIz"].ToString());
-			Define._stamina.Int = int.Parse(dictGameData["CggJa"].ToString());
-			Define._staminaLastTime = long.Parse(dictGameData["CggJb"].ToString());
-			Define._videoLastTime.SetArray(dictGameData["CggJc"].ToString());
-			Define._bestCoin.Long = long.Parse(dictGameData["CggJd"].ToString());
-			Define._bestBattlePoint.Int = int.Parse(dictGameData["CggJe"].ToString());
-			Define._staffOpenFloor = int.Parse(dictGameData["CggJf"].ToString());
-			Define._specialWorldClearNo.Int = int.Parse(dictGameData["CggJh"].ToString());
-			StaticData.MissionInfo.Instance.Clear();
+				Dictionary<string, object> dictGameData = Prime31.Json.decode(gameData) as Dictionary<string, object>;
+				Define._coin.Long = long.Parse(dictGameData["CggIa"].ToString());
+				Define._stoneCount.Int = int.Parse(dictGameData["CggIb"].ToString());
+				Define._battlePoint.Int = int.Parse(dictGameData["CggIc"].ToString());
+				Define._staffIdnr.SetArray(dictGameData["CggIe"].ToString());
+				Define._staffLv.SetArray(dictGameData["CggIf"].ToString());
+				Define._staffSlotCount.Int = int.Parse(dictGameData["CggIh"].ToString());
+				Define._staffRebirthLv.SetArray(dictGameData["CggIg"].ToString());
+				Define._relicIdnr.SetArray(dictGameData["CggIj"].ToString());
+				Define._relicLv.SetArray(dictGameData["CggIk"].ToString());
+				Define._beadCount.Int = int.Parse(dictGameData["CggJg"].ToString());
+				Define._buff.SetArray(dictGameData["CggIn"].ToString());
+				Define._relicSlotCount.Int = int.Parse(dictGameData["CggIl"].ToString());
+				Define._missionComplete.SetArray(dictGameData["CggIp"].ToString());
+				Define._missionLv.SetArray(dictGameData["CggIq"].ToString());
+				Define._killCount.Int = int.Parse(dictGameData["CggIr"].ToString());
+				Define._bestStageNo.Int = int.Parse(dictGameData["CggIs"].ToString());
+				Define._rebirthCount.Int = int.Parse(dictGameData["CggIt"].ToString());
+				Define._relicHaveCount.Int = int.Parse(dictGameData["CggIu"].ToString());
+				Define._comboGreatestCount.Int = int.Parse(dictGameData["CggIv"].ToString());
+				Define._comboCumulateCount.Int = int.Parse(dictGameData["CggIw"].ToString());
+				Define._snsShareCount.Int = int.Parse(dictGameData["CggIx"].ToString());
+				// _lastConnectTime, _staminaLastTime and _staffOpenFloor are plain fields, assigned
+				// directly rather than through .Int or .Long.
+				Define._lastConnectTime = long.Parse(dictGameData["CggIy"].ToString());
+				Define._connectContinueDay.Int = int.Parse(dictGameData["CggIz"].ToString());
+				Define._stamina.Int = int.Parse(dictGameData["CggJa"].ToString());
+				Define._staminaLastTime = long.Parse(dictGameData["CggJb"].ToString());
+				Define._videoLastTime.SetArray(dictGameData["CggJc"].ToString());
+				Define._bestCoin.Long = long.Parse(dictGameData["CggJd"].ToString());
+				Define._bestBattlePoint.Int = int.Parse(dictGameData["CggJe"].ToString());
+				Define._staffOpenFloor = int.Parse(dictGameData["CggJf"].ToString());
+				Define._specialWorldClearNo.Int = int.Parse(dictGameData["CggJh"].ToString());
+				StaticData.MissionInfo.Instance.Clear();
 
-			// Persist the restored values locally first, then reload GameMain with a 2.0 and 0.5
-			// fade to black.
-			Define.Instance.save_information();
+				// Persist the restored values locally first, then reload GameMain with a 2.0 and 0.5
+				// fade to black.
+				Define.Instance.save_information();
 
-			AutoFade.LoadLevel("GameMain", 2.0f, 0.5f, Color.black);
+				AutoFade.LoadLevel("GameMain", 2.0f, 0.5f, Color.black);
+			}
+			catch(System.Exception)
+			{
+				// Fields already assigned are put back from the device's saved data.
+				Define.Instance.load_information();
+				GameMain.Instance.ShowOneButtonMessagebox(Localization.Get("eErrorCode_DataLoadFailed"), null);
+			}
 		}
 		else 
 		{

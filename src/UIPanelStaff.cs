@@ -187,6 +187,8 @@ public class UIPanelStaff : MonoBehaviour {
 
     void onClickUpgrade(GameObject go) {
         int staffIdnr = GameDefine.Define._staffIdnr.At(m_current);
+        // Does nothing on an empty slot.
+        if(staffIdnr <= 0) return;
         int lv = GameDefine.Define._staffLv.At(m_current);
         int rebirthLv = GameDefine.Define._staffRebirthLv.At(m_current);
         StaticData.iStaff db = StaticData.StaffInfo.Instance.GetInfo[staffIdnr - 1];

@@ -154,9 +154,9 @@ public class UIPanelStaffBuy : MonoBehaviour
 
     void StaffBuyCallback()
     {
-        // Runs after the confirm dialog, so slots and funds are checked again. A result of 0 is
+        // Runs after the confirm dialog, so slots and funds are checked again. A result of -1 is
         // read as no free slot.
-        int freeSlot = 0;
+        int freeSlot = -1;
         for (int i = 0; i < Define._staffSlotCount.Int; i++)
         {
             if (Define._staffIdnr.At(i) <= 0)
@@ -165,7 +165,7 @@ public class UIPanelStaffBuy : MonoBehaviour
                 break;
             }
         }
-        if (freeSlot > 0)
+        if (freeSlot >= 0)
         {
             var db = m_arrContent[m_current].GetComponent<UIPanelStaffBuyContent>().GetData();
             int buyCost = GetBuyCost(db);
@@ -210,8 +210,8 @@ public class UIPanelStaffBuy : MonoBehaviour
 
     void onClickBuy(GameObject go)
     {
-        // A result of 0 means no free slot, the same rule StaffBuyCallback uses.
-        int freeSlot = 0;
+        // A result of -1 means no free slot, the same rule StaffBuyCallback uses.
+        int freeSlot = -1;
         for (int i = 0; i < Define._staffSlotCount.Int; i++)
         {
             if (Define._staffIdnr.At(i) <= 0)
@@ -220,7 +220,7 @@ public class UIPanelStaffBuy : MonoBehaviour
                 break;
             }
         }
-        if (freeSlot == 0)
+        if (freeSlot < 0)
         {
             GameMain.Instance.ShowOneButtonMessagebox(Localization.Get("NotEnoughStaffSlot"), null);
             return;

@@ -178,6 +178,16 @@ public class LobbyTests
         Tap("panelStaffBuy/02/m_btnSlot");
         Tap("panelStaffBuy/m_btnBuy");
         Assert.Equal(Localization.Get("NotEnoughStaffSlot"), Play.Message());
+
+        // Only the first slot is free: the upgrade there does nothing, and the hire fills it.
+        Define._staffIdnr.SetAt(new[] { 0, 2, 9, 4, 5 });
+        Tap("m_btnStaff");
+        Tap("panelStaff/m_btnUpgrade");
+        Tap("m_btnStaffBuy");
+        Tap("panelStaffBuy/m_obContent/m_btnSlot");
+        Tap("panelStaffBuy/m_btnBuy");
+        Tap("PanelMessageBox(Clone)/m_btnOK");
+        Assert.Equal(1, Define._staffIdnr.At(0));
     }
 
     [Fact]

@@ -134,6 +134,17 @@ public class ServiceTests
             PlayerPrefs.SetString(saved[i], saved[i + 1]);
         Define.Instance.load_information();
         string expected = Define.Instance.GetSaveData();
+        // A save that lacks a field is not loaded at all.
+        var lacking = (System.Collections.Generic.Dictionary<string, object>)MiniJSON.Json.Deserialize(expected);
+        lacking["CggIa"] = "1";
+        lacking.Remove("CggJh");
+        Server.Instance.ReqSaveGameData(PlayGameServices.getLocalPlayerId(), Define.GetCompressed(MiniJSON.Json.Serialize(lacking)), (ok, code, response) => { });
+        Play.Wait(1f);
+        Play.Tap("m_btnDataLoad");
+        Play.Tap("m_btnOK");
+        Play.Wait(1f);
+        Assert.Equal("Could not load the saved data.", Play.Message());
+        Assert.Equal(expected, Define.Instance.GetSaveData());
         AchievementManager.Instance.IncrementAchievement(AchievementManager.KillStage100Boss, 150);
         Play.Tap("m_btnDataSave");
         Assert.EndsWith("Save your data to the server?", Play.Text("m_strContent"));
@@ -186,6 +197,13 @@ public class ServiceTests
         Play.Wait(0.2f);
         Assert.Equal(0, WWW.requested.Count - asked);
         Assert.Equal(8, ImageWidth("m_grid/01"));
+
+        // An image that can't be had is not cached, so it is asked for again.
+        string missing = new Uri(System.IO.Path.Combine(data, "missing.png")).AbsoluteUri;
+        Program.Find("m_grid/01").GetComponent<UIPanelMoreGameContents>().initialize(".standin.blocksorter", missing, "Block Sorter");
+        Play.Wait(0.2f);
+        Texture2D cached = null;
+        Assert.False(Define.Instance.GetImageFromLocal(missing, ref cached));
     }
 
     [Fact]
