@@ -30,6 +30,7 @@ public class IgnoreTimeScaleTimer : MonoBehaviour
         {
             // Moving the start forward by the paused span keeps time from counting the pause.
             m_fStartTime += Time.realtimeSinceStartup - m_fLastPauseTime;
+            m_fLastPauseTime = 0.0f;
         }
     }
 

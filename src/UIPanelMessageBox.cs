@@ -53,7 +53,7 @@ public class UIPanelMessageBox : UIPanelBasic
 		// Show replaces it.
 		m_delegateOKCallback = null;
 	}
-	void FixedUpdate()
+	void Update()
 	{
 		UpdateBackSpaceKey();
 	}

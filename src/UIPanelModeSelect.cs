@@ -65,7 +65,7 @@ public class UIPanelModeSelect : UIPanelBasic
         UIEventListener._HookObject = null;
     }
 
-    void FixedUpdate()
+    void Update()
     {
         if (isClickBackSpaceKey())
         {
@@ -183,8 +183,8 @@ public class UIPanelModeSelect : UIPanelBasic
         // Entering costs 20 stamina; with less nothing is spent and false is returned.
         if (GameDefine.Define._stamina.Int >= 20)
         {
-            GameMain.Instance.panelMain.UpdateLable();
             GameDefine.Define._stamina.Int -= 20;
+            GameMain.Instance.panelMain.UpdateLable();
             // The regen clock starts only if it is not already running, so spending during regen
             // keeps its start time.
             if (GameDefine.Define._staminaLastTime == 0)

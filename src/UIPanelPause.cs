@@ -20,9 +20,9 @@ public class UIPanelPause : UIPanelBasic
 	{
 	}
 
-	void FixedUpdate()
+	void Update()
 	{
-		// Resume is delayed 0.1 s through Invoke rather than run inside this physics step.
+		// Resume is delayed 0.1 s through Invoke rather than run inside this frame.
 		if(isClickBackSpaceKey() == true)
 			Invoke("InvokeResume", 0.1f);
 

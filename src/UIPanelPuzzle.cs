@@ -74,6 +74,7 @@ public class UIPanelPuzzle : UIPanelBasic
 	private List<int>   m_arrLockCnt    = new List<int>();
 	private List<string> m_arrRuntimeName = new List<string>();
     private List<float> arrRuntimeTime = new List<float>();
+    private List<UIRuntimeIcon.eType> arrRuntimeType = new List<UIRuntimeIcon.eType>();
     private bool        m_isRunning     = false;
     private float       m_timerComboBeadTime  = 0.0f;
 
@@ -276,12 +277,13 @@ public class UIPanelPuzzle : UIPanelBasic
     }
     /// <summary>
     /// Packs the still-active icons into the lowest slots in their original order and keeps their
-    /// remaining times. Each slot keeps its own icon type.
+    /// remaining times and types.
     /// </summary>
     void SortRuntimeIcon()
     {
         m_arrRuntimeName.Clear();
         arrRuntimeTime.Clear();
+        arrRuntimeType.Clear();
 
         for (int n = 0; n < 5; ++n)
         {
@@ -289,6 +291,7 @@ public class UIPanelPuzzle : UIPanelBasic
             {
                 m_arrRuntimeName.Add(m_obRuntimeBuf[n].spriteName);
                 arrRuntimeTime.Add(m_obRuntimeBuf[n].timerLimit);
+                arrRuntimeType.Add(m_obRuntimeBuf[n].GetType);
             }
         }
         for (int n = 0; n < 5; ++n)
@@ -296,7 +299,7 @@ public class UIPanelPuzzle : UIPanelBasic
             m_obRuntimeBuf[n].gameObject.SetActive(n < m_arrRuntimeName.Count);
             if (m_obRuntimeBuf[n].gameObject.activeSelf)
             {
-                m_obRuntimeBuf[n].Initialize(m_obRuntimeBuf[n].GetType, arrRuntimeTime[n], m_arrRuntimeName[n], m_arrRuntimeName[n]);
+                m_obRuntimeBuf[n].Initialize(arrRuntimeType[n], arrRuntimeTime[n], m_arrRuntimeName[n], m_arrRuntimeName[n]);
             }
         }
     }
@@ -1067,7 +1070,7 @@ public class UIPanelPuzzle : UIPanelBasic
 		}
 
         // If staff 3 is on the team, a miss has a 15% chance to become a hit on the monster side.
-        if (touchAtt < 0 && StaticData.StaffInfo.Instance.GetStaffLv(3) > 0 && UnityEngine.Random.Range(0, 100) < 15)
+        if (touchAtt <= 0 && StaticData.StaffInfo.Instance.GetStaffLv(3) > 0 && UnityEngine.Random.Range(0, 100) < 15)
         {
             touchAtt = att > 0 ? att : att1;
             NoticSkill(3);

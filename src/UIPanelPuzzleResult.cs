@@ -222,6 +222,7 @@ public class UIPanelPuzzleResult : UIPanelBasic
     /// </summary>
     void ScreenshotTaken(Texture2D image) 
     { 
+        m_isShot = false;
         UIPanelPhotoShare panel = GamePlay.Instance.GetPanel<UIPanelPhotoShare>("PanelPhotoShare");
         panel.Show(image);
     }
@@ -243,7 +244,7 @@ public class UIPanelPuzzleResult : UIPanelBasic
         GamePlay.Instance.ShowOneButtonMessagebox(Localization.Get("NotVideoAds"));
     }
 
-    void FixedUpdate()
+    void Update()
     {
         if(isClickBackSpaceKey())
             onClickButton(m_btnExit);
@@ -260,6 +261,7 @@ public class UIPanelPuzzleResult : UIPanelBasic
             if(!m_isShot)
             {
                 GamePlay.Instance.play_wave("shutter", false);
+                m_isShot = true;
                 GalleryScreenshot.SaveScreenshot("KillWr", null);
             }
         }

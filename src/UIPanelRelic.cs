@@ -163,7 +163,7 @@ public class UIPanelRelic : MonoBehaviour
         else
         {
             m_strUpgradeCost.text		= db.GetUpgradeCost(lv).ToString();
-            GameDefine.Define.Instance.SetButtonEnable(m_btnUpgrade, true);
+            GameDefine.Define.Instance.SetButtonEnable(m_btnUpgrade, lv > 0);
         }
 
         m_sprUpgradeCost.spriteName	= (db.UpCostType == 0) ? "room_battlepoint" : "room_coin";

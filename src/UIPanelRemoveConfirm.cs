@@ -43,7 +43,7 @@ public class UIPanelRemoveConfirm :UIPanelBasic
     {
     }
 
-    void FixedUpdate()
+    void Update()
     {
         UpdateBackSpaceKey();
     }

@@ -33,7 +33,7 @@ public class UIPanelBuyConfirm : UIPanelBasic {
         m_delegateOKCallback = null;
     }
 
-    void FixedUpdate()
+    void Update()
     {
         if (isClickBackSpaceKey())
         {
