@@ -261,6 +261,8 @@ public class UIPanelStaff : MonoBehaviour {
     /// slot holding the same staff and applies the transcend there.
     /// </summary>
     void onClickTranscend(GameObject go) {
+        // Does nothing on an empty slot.
+        if(GameDefine.Define._staffIdnr.At(m_current) <= 0) return;
         StaticData.iStaff db = m_arrContent[m_current].GetComponent<UIPanelStaffContent>().GetData();
         if(GameDefine.Define._battlePoint.Int < db.GetRebirthCost(GameDefine.Define._staffRebirthLv.At(m_current))) {
             GameMain.Instance.ShowOneButtonMessagebox(Localization.Get("NotEnoughBattlepoint"), null);

@@ -179,10 +179,15 @@ public class LobbyTests
         Tap("panelStaffBuy/m_btnBuy");
         Assert.Equal(Localization.Get("NotEnoughStaffSlot"), Play.Message());
 
-        // Only the first slot is free: the upgrade there does nothing, and the hire fills it.
-        Define._staffIdnr.SetAt(new[] { 0, 2, 9, 4, 5 });
-        Tap("m_btnStaff");
+        // Only the first slot is free: upgrade and transcend do nothing there, and a hire fills it.
+        string data = Play.Start();
+        Define._staffIdnr.SetAt(new[] { 0, 2 });
+        Define.Instance.save_information();
+        Play.Start(data);
         Tap("panelStaff/m_btnUpgrade");
+        Tap("panelStaff/m_btnRebirth");
+        Define._bestStageNo.Int = 1;
+        Define._battlePoint.Int = 100;
         Tap("m_btnStaffBuy");
         Tap("panelStaffBuy/m_obContent/m_btnSlot");
         Tap("panelStaffBuy/m_btnBuy");
