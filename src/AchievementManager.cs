@@ -85,8 +85,7 @@ public class AchievementManager : MonoBehaviour
 
     void AddAchievement(string strID, string refName, int end, string next)
     {
-        iAchievement data;
-        data = new iAchievement();
+        iAchievement data = new iAchievement();
         data.idnr = strID;
         data.name = refName;
         data.point = end;
@@ -99,8 +98,7 @@ public class AchievementManager : MonoBehaviour
 
     public void IncrementAchievement(string idnr, int addpoint, bool isSet = false)
     {
-        bool isActivation = true;
-        if(!isActivation || m_isLoadFailed)
+        if(m_isLoadFailed)
         {
             return;
         }
@@ -121,7 +119,6 @@ public class AchievementManager : MonoBehaviour
             if (string.IsNullOrEmpty(find.next) || find.next.Length <= 1)
                 break;
         }
-        int completeBackup = find.complete;
         if (find.complete == 0)
         {
             string newNext = string.Empty;
@@ -155,7 +152,7 @@ public class AchievementManager : MonoBehaviour
                 m_arrAchievement[find.idnr] = find;
             }
             // Steps are sent as a rounded percent, e.g. 150 of 200 gives 75.
-            double score = ((float)find.current / (float)find.point) * 100d;
+            double score = ((float)find.current / find.point) * 100d;
             if (find.complete > 0)
                 score = 100;
             if (score >= 0)
@@ -185,7 +182,7 @@ public class AchievementManager : MonoBehaviour
             if(m_arrAchievement.ContainsKey(ach.achievementId))
             {
                 iAchievement updateach = m_arrAchievement[ach.achievementId];
-                float score = ((float)ach.completedSteps / (float)ach.numberOfSteps);
+                float score = ((float)ach.completedSteps / ach.numberOfSteps);
                 updateach.current = (int)(score * updateach.point + 0.5f);
                 updateach.complete = updateach.current < updateach.point ? 0 : 1;
                 updateach.unlock = ach.state == 2 ? 1 : 0;

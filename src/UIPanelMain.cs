@@ -90,7 +90,7 @@ public class UIPanelMain : UIPanelBasic
     // Use this for initialization
     void Start()
     {
-        float fRatio = (float)Screen.width / (float)Screen.height;
+        float fRatio = (float)Screen.width / Screen.height;
         // Screens of about 3:2 or narrower (for example 1024x768 gives 1.33) move the battle
         // button to y = -12.
         if (fRatio <= 1.51f)
@@ -219,7 +219,7 @@ public class UIPanelMain : UIPanelBasic
     {
         // Only the first two buff slots are handled; m_obBuff and _buff need at least two entries.
         for (int i = 0; i < 2; i++)
-            m_obBuff[i].gameObject.SetActive(GameDefine.Define._buff.At(i) == 0 ? false : true);
+            m_obBuff[i].gameObject.SetActive(GameDefine.Define._buff.At(i) != 0);
     }
     public GameObject GetSlotBuff(int index)
     {
@@ -257,7 +257,7 @@ public class UIPanelMain : UIPanelBasic
         {
             // After a tap, the ad timer is reset once it reaches 600, but the ad shows only to
             // players with no purchase and with banners enabled.
-            if ((int)GPlayer.Instance.timerAdmob >= 600)
+            if (GPlayer.Instance.timerAdmob >= 600)
             {
                 GPlayer.Instance.timerAdmob = 0;
                 if (GameDefine.Define._isPurchase == 0 && GameDefine.Define._isEnableBanner)

@@ -97,14 +97,14 @@ public class UIPanelModeSelect : UIPanelBasic
 	    	StaticData.iSpecialWorld db = _arrSpecialStage[9];
             m_sprSpecial.mainTexture = Resources.Load("Texture/ModeSelect/room_battle" + nCurrentEvent.ToString("D2")) as Texture2D;
             m_strSpecialName.text = Localization.Get("SpecialWorld" + nCurrentEvent.ToString("D2"));
-            m_strSpecialOpenStage.text = Localization.Get("SpecialOpen", (int)db.OpenStage);
+            m_strSpecialOpenStage.text = Localization.Get("SpecialOpen", db.OpenStage);
             m_strRecommendAtt.text = Localization.Get("RecommendAtt", db.RecommendAtt);
             
             if (db.RewardType == 1)
             {
                 m_sprSpecialReward.spriteName = "room_jem";
                 m_sprSpecialReward.MakePixelPerfect();
-                m_strSpecialReward.text = "x" + (int)db.Reward;
+                m_strSpecialReward.text = "x" + db.Reward;
             }
             else
             {
@@ -115,7 +115,7 @@ public class UIPanelModeSelect : UIPanelBasic
                 m_strSpecialReward.text = Localization.Get("RelicName" + db.Reward.ToString("D2"));
             }
 
-            m_obSpecialLock.SetActive(GameDefine.Define._bestStageNo.Int < (int)db.OpenStage);
+            m_obSpecialLock.SetActive(GameDefine.Define._bestStageNo.Int < db.OpenStage);
             m_strSpecialOpenStage.gameObject.SetActive(m_obSpecialLock.activeSelf);
         }
 
@@ -211,7 +211,7 @@ public class UIPanelModeSelect : UIPanelBasic
     {
 		if (m_obSpecialLock.activeSelf && _arrSpecialStage.Count > 0)
         {
-			GameMain.Instance.ShowOneButtonMessagebox(Localization.Get("SpecialStageLock", (int)_arrSpecialStage[0].OpenStage), null);
+			GameMain.Instance.ShowOneButtonMessagebox(Localization.Get("SpecialStageLock", _arrSpecialStage[0].OpenStage), null);
 			return ;
 		}
 		

@@ -226,7 +226,7 @@ public class UIPanelPuzzle : UIPanelBasic
                 if (m_mode == eBattleMode.Story)
                 {
                     UIPanelPuzzleResult panel = GamePlay.Instance.GetPanel<UIPanelPuzzleResult>("PanelPuzzleResult");
-                    panel.Show((int)m_startStage, m_stageNo.Int, m_coin.Long, m_battlePoint.Int);
+                    panel.Show(m_startStage, m_stageNo.Int, m_coin.Long, m_battlePoint.Int);
                 }
                 else
                 {
@@ -346,7 +346,7 @@ public class UIPanelPuzzle : UIPanelBasic
     {
 		// Divides as doubles so large long HP values keep their precision before narrowing to
 		// float.
-		m_progressHP.fillAmount = (float)((double)mb.hpPoint / (double)mb.hpPointMax);
+		m_progressHP.fillAmount = (float)((double)mb.hpPoint / mb.hpPointMax);
     }
     /// <summary>
     /// Resets the round state. Story mode starts at beginStage and Special mode at 0. It must run
@@ -754,12 +754,12 @@ public class UIPanelPuzzle : UIPanelBasic
         
         int y = 0;
         if (x <= 100)
-            y = (int)(-25 * x + 5025);
+            y = -25 * x + 5025;
 		else if(x <= 300)
             y = (int)(0.025 * x * x - 15.025 * x + 3762.5);
 		else
 			y = (int)(0.004 * x * x - 5.754 * x + 2874.5);
-        return 5000.0f / (float)y;
+        return 5000.0f / y;
     }
     /// <summary>
     /// Runs up to two skills of staff idnr, one-based.
@@ -767,10 +767,9 @@ public class UIPanelPuzzle : UIPanelBasic
     void RunSkill(int idnr, long damage)
     {
         StaticData.iStaff staff = StaticData.StaffInfo.Instance.GetInfo[idnr - 1];
-        GStaff char1 = GPlayer.Instance.GetStaff(idnr);
         int[] skillno = { staff.SkillType1, staff.SkillType2 };
         // Table points are divided by 100 here, and some skills divide by 100 again.
-        float[] skillpoint = { (float)staff.SkillPoint1.Int * 0.01f, (float)staff.SkillPoint2.Int * 0.01f };
+        float[] skillpoint = { staff.SkillPoint1.Int * 0.01f, staff.SkillPoint2.Int * 0.01f };
         bool isShow = true;
         for (int n = 0; n < 2; ++n)
         {
@@ -822,7 +821,6 @@ public class UIPanelPuzzle : UIPanelBasic
         {
             CreateRuntimeIcon(UIRuntimeIcon.eType.Buff, 5.0f, staff.SkillIcon);
         }
-        GStaff char1 = GPlayer.Instance.GetStaff(idnr);
         switch ((StaticData.eSkillType)skillNo)
         {
             case StaticData.eSkillType.PuzzleTimeUp:
@@ -868,7 +866,7 @@ public class UIPanelPuzzle : UIPanelBasic
 					eff2.GetComponent<OnceAnimation>().initialize();
 					eff2.GetComponent<UI2DSpriteAnimation>().ResetToBeginning();
 					eff2.GetComponent<UI2DSpriteAnimation>().Play();
-                    m_feverPoint += (float)staff.GetSkillPoint(3) * 0.01f;
+                    m_feverPoint += staff.GetSkillPoint(3) * 0.01f;
                 }
                 break;
             case StaticData.eSkillType.EnemyHpDown:
@@ -883,7 +881,7 @@ public class UIPanelPuzzle : UIPanelBasic
 						obHit.GetComponent<OnceAnimation>().initialize();
                         // This takes a percentage of current HP, not maximum. For example, a point
                         // value of 1000 gives per = 10, so 10% of current HP.
-                        long atk = (long)((float)GEnemy.Instance.hpPoint * (per * 0.01f));
+                        long atk = (long)(GEnemy.Instance.hpPoint * (per * 0.01f));
                         GEnemy.Instance.SetDamage(atk);
                         ShowDamageText(atk, false, false);
                     }
@@ -1002,10 +1000,9 @@ public class UIPanelPuzzle : UIPanelBasic
         }
         else
         {
-            StaticData.iSpecialWorld specWrd = m_specWrd;
-            int stageno = specWrd.StageNo;
-            int battlepoint = specWrd.Battlepoint;
-            long point = specWrd.Coin;
+            int stageno = m_specWrd.StageNo;
+            int battlepoint = m_specWrd.Battlepoint;
+            long point = m_specWrd.Coin;
             point = GPlayer.Instance.GetLastObtainCoin(point, stageno % 10 == 0);
             battlepoint = GPlayer.Instance.GetLastObtainBattlePoint(battlepoint, stageno % 10 == 0);
 

@@ -150,7 +150,7 @@ public class UIPanelPuzzleResult : UIPanelBasic
 
             // Two percent per stage cleared this run, capped at 90 percent: 30 stages give 60
             // percent, 50 give 90.
-            double percent = (double)((double)count * 0.02);
+            double percent = count * 0.02;
 
             if(percent > 0.9)
                 percent = 0.9;

@@ -90,7 +90,7 @@ public class UIPanelRelic : MonoBehaviour
         for (int i = 0; i < slotCount; i++) 
         {
             UIPanelRelicContent content     = m_arrContent[i].GetComponent<UIPanelRelicContent>();
-            content.initialize((int)i);
+            content.initialize(i);
         }
 
         // Selecting slot 0 refills the name and description cleared above, when slot 0 holds a

@@ -33,10 +33,10 @@ public class UIPanelSpecialResult : UIPanelBasic {
             // RewardType 1 is gems, counted by Reward; any other type treats Reward as a relic
             // number.
             if(data.RewardType == 1) {
-                m_strReward.text = "x" + (int)data.Reward;
+                m_strReward.text = "x" + data.Reward;
                 m_sprReward.spriteName = "room_jem";
                 m_sprReward.MakePixelPerfect();
-                GameDefine.Define._stoneCount.Int += (int)data.Reward;
+                GameDefine.Define._stoneCount.Int += data.Reward;
             } else {
                 m_strReward.text = Localization.Get("RelicName" + data.Reward.ToString("D2"));
                 m_sprReward.spriteName = "relic_icon" + (data.Reward).ToString("D2");
@@ -44,7 +44,7 @@ public class UIPanelSpecialResult : UIPanelBasic {
                 m_sprReward.transform.localScale = new Vector3(0.75f, 0.75f, 1f);
 
                 // AddRelic takes Reward + 1, while the name and icon use Reward directly.
-                StaticData.RelicInfo.Instance.AddRelic((int)data.Reward + 1);
+                StaticData.RelicInfo.Instance.AddRelic(data.Reward + 1);
                 GameDefine.Define._relicHaveCount.Int += 1;
                 GameDefine.Define.Instance.save_information("CggIu");
             }
@@ -59,9 +59,6 @@ public class UIPanelSpecialResult : UIPanelBasic {
 
         GameDefine.Define.Instance.save_information("CggIa");
         GameDefine.Define.Instance.save_information("CggIc");
-
-        int _bestBattlePoint = GameDefine.Define._bestBattlePoint.Int;
-        long _bestCoin = GameDefine.Define._bestCoin.Long;
 
         // Best records compare against this run's gain alone, not the new totals.
         if(coin > GameDefine.Define._bestCoin.Long) {

@@ -244,7 +244,6 @@ public class UIPanelStaff : MonoBehaviour {
 
         int staffIdnr = GameDefine.Define._staffIdnr.At(m_current);
         int rebirthLv = GameDefine.Define._staffRebirthLv.At(m_current);
-        int lv = GameDefine.Define._staffLv.At(m_current);
 
         if(staffIdnr > 0) {
             StaticData.iStaff db = StaticData.StaffInfo.Instance.GetInfo[staffIdnr - 1];

@@ -81,7 +81,6 @@ public class UIPanelStaffBuy : MonoBehaviour
             // Starts at 1 because the template already stands in for table row 0.
             for(int i = 1; i < StaticData.StaffInfo.Instance.GetInfo.Count; i++)
             {
-                StaticData.iStaff db = StaticData.StaffInfo.Instance.GetInfo[i];
                 GameObject instance = (GameObject)GameObject.Instantiate(m_obContent);
                 // Named by zero-padded index, e.g. row 3 becomes "03".
                 instance.name = i.ToString("D2");

@@ -430,7 +430,7 @@ public class UnityAdsManager : MonoBehaviour
         UnityAdsVideoSuccess = null;
         if (UnityAdsVideoCompleted != null)
             UnityAdsVideoCompleted(true, m_videoIndex);
-		if ((UnityEngine.Object)GameMain.Instance != (UnityEngine.Object)null) {
+		if (GameMain.Instance != null) {
 			GameMain.Instance.ShowLoadingBar (false);
 		} else {
 			GamePlay.Instance.ShowLoadingBar (false);

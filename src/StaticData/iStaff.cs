@@ -83,8 +83,7 @@ namespace StaticData {
 		public string GetSkillDesc() {
             // Skill points are stored in hundredths, e.g. 150 is shown as 1.5.
             float fSkillPoint = SkillPoint1.Int * 0.01f;
-            string str = string.Empty;
-            str = Localization.Get( string.Format("SkillDesc{0:00}", SkillType1), fSkillPoint.ToString("F1") );
+            string str = Localization.Get( string.Format("SkillDesc{0:00}", SkillType1), fSkillPoint.ToString("F1") );
 
             if( SkillType2 > 0 ) {
                 fSkillPoint = SkillPoint2.Int * 0.01f;
