@@ -139,7 +139,7 @@ public class GEnemy : GObject
         if (hpPoint <= 0)
             return false;
 
-        bool b = false;
+        bool isKilled = false;
         // Any hit does at least 1 damage, so zero or negative values still hurt.
         if (p < 1)
             p = 1;
@@ -159,7 +159,7 @@ public class GEnemy : GObject
 
                 // HP가 0이 되면 다음 스테이지로 넘어간다
                 GamePlay.Instance.panelMain.NextStage(this);
-                b = true;
+                isKilled = true;
                 Define._killCount.Int++;
 				Define.Instance.save_information ("CggIr", false);
                 // Normal enemies play herodie; Middle and Big bosses play bossdie.
@@ -171,7 +171,7 @@ public class GEnemy : GObject
 				GamePlay.Instance.panelMain.UpdateHPProgress(this);
             }
         }
-        return b;
+        return isKilled;
     }
     void OnGUI()
     {

@@ -270,7 +270,7 @@ public class UIPanelMain : UIPanelBasic
     void NoticStaffOpenFloor()
     {
         int[] stageArray = StaticData.StaffInfo.Instance.GetStaffOpenArray();
-        bool isNotExist = false;
+        bool isNewFloor = false;
         for (int i = 0; i < stageArray.Length; i++)
         {
             // Only floors above the saved one are checked; the last reached one becomes the new
@@ -279,12 +279,12 @@ public class UIPanelMain : UIPanelBasic
             {
                 if (GameDefine.Define._bestStageNo.Int >= stageArray[i])
                 {
-                    isNotExist = true;
+                    isNewFloor = true;
                     GameDefine.Define._staffOpenFloor = i;
                 }
             }
         }
-        if (isNotExist)
+        if (isNewFloor)
         {
             GameMain.Instance.panelMain.obNewNoticStaffBuy.SetActive(true);
             panelStaffBuy.RemoveAllContent();

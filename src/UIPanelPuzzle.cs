@@ -496,7 +496,7 @@ public class UIPanelPuzzle : UIPanelBasic
     {
         float scaleX = 1.0f;
         int realstage = 0;
-        int temp = 0;
+        int enemyNo = 0;
         if (m_mode == eBattleMode.Story)
         {
             realstage = m_stageNo.Int + 1;
@@ -523,13 +523,13 @@ public class UIPanelPuzzle : UIPanelBasic
             // A random pick is drawn and removed even on boss stages, so a boss also uses up one
             // pool entry.
             int rand = Random.Range(0, m_arrEnemys.Count);
-            temp = m_arrEnemys[rand];
+            enemyNo = m_arrEnemys[rand];
             // The boss for every 100th stage rotates by realstage % 3. For example, stage 100
             // gives boss[1] = 36.
             if (realstage % 100 == 0)
             {
                 int[] boss = { 38, 36, 37 };
-                temp = boss[realstage % 3];
+                enemyNo = boss[realstage % 3];
                 scaleX = 1.2f;
             }
             else
@@ -540,12 +540,12 @@ public class UIPanelPuzzle : UIPanelBasic
                 if (no <= 100)
                 {
                     int[] boss = { 32, 30, 31 };
-                    temp = boss[realstage % 3];
+                    enemyNo = boss[realstage % 3];
                 }
                 else
                 {
                     int[] boss = { 35, 33, 34 };
-                    temp = boss[realstage % 3];
+                    enemyNo = boss[realstage % 3];
                 }    
             }
             m_arrEnemys.RemoveAt(rand);
@@ -564,15 +564,15 @@ public class UIPanelPuzzle : UIPanelBasic
             realstage = m_specWrd.StageNo;
             // Each Special world uses 4 prefabs: 100..102 for normal stages and 103 for every
             // 10th. For example, world 2, stage 20 gives 103 + 4 = 107.
-            temp = (realstage % 10 == 0) ? 103 : 100 + (realstage % 3);
+            enemyNo = (realstage % 10 == 0) ? 103 : 100 + (realstage % 3);
             scaleX = (realstage % 10 == 0) ? 1.2f : 1.1f;
-            temp += (m_specWrd.WorldNo - 1) * 4;
+            enemyNo += (m_specWrd.WorldNo - 1) * 4;
             // Each Special stage is consumed from the shared static list.
             UIPanelModeSelect._arrSpecialStage.RemoveAt(0);
         }
         m_progressHP.spriteName = ((realstage % 10 == 0) ? "hp_boss" : "hp_bar");
         // D2 pads to two digits, so 5 becomes "Enemy05" while 107 stays "Enemy107".
-        GameObject monster = GamePlay.Instance.CreateObjectOfPool("Prefabs/Enemy/Enemy" + temp.ToString("D2"));
+        GameObject monster = GamePlay.Instance.CreateObjectOfPool("Prefabs/Enemy/Enemy" + enemyNo.ToString("D2"));
         monster.transform.localPosition = new Vector3(537, -278, 0);
         monster.transform.localScale = new Vector3(scaleX, scaleX, scaleX);
 		GEnemy mb = monster.GetComponent<GEnemy>();
@@ -1052,24 +1052,24 @@ public class UIPanelPuzzle : UIPanelBasic
         if (m_isStop || !m_isPuzzlePlay || m_timerDamaged > 0.0f || m_isRunning)
 			return;
 
-        int att = m_arrLPuzzle[0];
-        int att1 = m_arrRPuzzle[0];
+        int leftAtt = m_arrLPuzzle[0];
+        int rightAtt = m_arrRPuzzle[0];
         int lockCnt = m_arrLockCnt[0];
 
-		int touchAtt = (go == m_btnLeft) ? att : att1;
-		if (go == m_btnLeft && att > 0)
+		int touchAtt = (go == m_btnLeft) ? leftAtt : rightAtt;
+		if (go == m_btnLeft && leftAtt > 0)
 		{
-			touchAtt = att;
+			touchAtt = leftAtt;
 		}
-		else if (go == m_btnRight && att1 > 0)
+		else if (go == m_btnRight && rightAtt > 0)
 		{
-			touchAtt = att1;
+			touchAtt = rightAtt;
 		}
 
         // If staff 3 is on the team, a miss has a 15% chance to become a hit on the monster side.
         if (touchAtt <= 0 && StaticData.StaffInfo.Instance.GetStaffLv(3) > 0 && UnityEngine.Random.Range(0, 100) < 15)
         {
-            touchAtt = att > 0 ? att : att1;
+            touchAtt = leftAtt > 0 ? leftAtt : rightAtt;
             NoticSkill(3);
         }
         if (touchAtt >= 1000)
@@ -1152,8 +1152,8 @@ public class UIPanelPuzzle : UIPanelBasic
             {
                 // Row 1 holds the locked cell because the lane animation shows slot 1 as the
                 // current row.
-                if (att > 0) m_texLeft[1].SetLockCount(lockCnt);
-                if (att1 > 0) m_texRight[1].SetLockCount(lockCnt);
+                if (leftAtt > 0) m_texLeft[1].SetLockCount(lockCnt);
+                if (rightAtt > 0) m_texRight[1].SetLockCount(lockCnt);
             }
             if (isFever == false && m_mode == eBattleMode.Story)
             {

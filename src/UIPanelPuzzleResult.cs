@@ -175,11 +175,11 @@ public class UIPanelPuzzleResult : UIPanelBasic
         long bestCoin				= GameDefine.Define._bestCoin.Long;
         CheckSpecialWorldNotic(stage);
         
-        bool allowOption	= false;
+        bool isNewBestStage	= false;
         if(stage > GameDefine.Define._bestStageNo.Int)
         {
             GameDefine.Define._bestStageNo.Int	= stage;
-            allowOption		= true;
+            isNewBestStage		= true;
             // Only a new best stage is sent to the leaderboard and the achievement.
             PlayGameServices.submitScore(GoogleAchievementIds.PlayGameServices_leaderboard_global_ranking, stage);
 
@@ -208,10 +208,10 @@ public class UIPanelPuzzleResult : UIPanelBasic
         _LastGetBattlepoint	= battlePoint;
         // Video is offered only when no new best stage was set and no cooldown is running; share
         // takes its place otherwise.
-        m_btnVideo.SetActive(!allowOption && GameDefine.Define._resultVideoLastTime == 0);
+        m_btnVideo.SetActive(!isNewBestStage && GameDefine.Define._resultVideoLastTime == 0);
         m_btnShare.SetActive(!m_btnVideo.activeSelf);
         
-        if(allowOption)
+        if(isNewBestStage)
             GameMain._AutoSaveData = true;
 
         OnIn();

@@ -130,9 +130,9 @@ public class UIPanelShop : MonoBehaviour {
         // The owned-count panel only makes sense for combo beads (slot 5).
         m_obHaveItem.SetActive(m_current == 5);
         if(index > 1) {
-            int stone = GameDefine.Define._beadCount.Int;
-            string strStone = Localization.Get("Count", stone);
-            m_strHaveNum.text = strStone;
+            int beadCount = GameDefine.Define._beadCount.Int;
+            string strBeadCount = Localization.Get("Count", beadCount);
+            m_strHaveNum.text = strBeadCount;
             m_strCost.text = db.Cost.Int.ToString();
 
             m_btnVideo.SetActive(false);

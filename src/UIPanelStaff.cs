@@ -152,11 +152,11 @@ public class UIPanelStaff : MonoBehaviour {
             int idnr = GameDefine.Define._staffIdnr.At(i);
             if(idnr > 0) {
                 int lv = GameDefine.Define._staffLv.At(i);
-                int reborth = GameDefine.Define._staffRebirthLv.At(i);
+                int rebirthLv = GameDefine.Define._staffRebirthLv.At(i);
 
                 if(lv > 0) {
                     StaticData.iStaff db = StaticData.StaffInfo.Instance.GetInfo[idnr - 1];
-                    totAtt += db.GetAttackPoint(lv, reborth);
+                    totAtt += db.GetAttackPoint(lv, rebirthLv);
                     staffCount++;
                 }
             }

@@ -41,9 +41,9 @@ public class UIPanelStaffContent : MonoBehaviour
     void Start()
     {
         m_anim = GetComponent<Animation>();
-        Transform sltchose = transform.FindChild("Chose");
-        if (sltchose != null)
-            sltchose.gameObject.SetActive(false);
+        Transform chose = transform.FindChild("Chose");
+        if (chose != null)
+            chose.gameObject.SetActive(false);
     }
 
     public StaticData.iStaff GetData()

@@ -146,10 +146,10 @@ public class UnityAdsManager : MonoBehaviour
                 DateTime now_time = DateTime.Now;
                 // Throws if a lock key holds something long.Parse cannot read.
                 DateTime before_time = DateTime.FromBinary(long.Parse(PlayerPrefs.GetString(keys[i])));
-                TimeSpan day = now_time.Subtract(before_time);
+                TimeSpan elapsed = now_time.Subtract(before_time);
                 // Clearing expired locks first lets a network return to the pool in the same
                 // build.
-                if( day.TotalSeconds >= lock_time )
+                if( elapsed.TotalSeconds >= lock_time )
                 {
                     PlayerPrefs.DeleteKey(keys[i]);
                 }
