@@ -163,7 +163,7 @@ public class GEnemy : GObject
                 Define._killCount.Int++;
 				Define.Instance.save_information ("CggIr", false);
                 // Normal enemies play herodie; Middle and Big bosses play bossdie.
-                GamePlay.Instance.play_wave(((int)m_bossType==0 ? "herodie" : "bossdie"), false);
+                GamePlay.Instance.play_wave((m_bossType == eBossType.Normal ? "herodie" : "bossdie"), false);
             }
             else
             {

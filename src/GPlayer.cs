@@ -29,7 +29,7 @@ public class GPlayer : MonoBehaviour
         Attack,
     }
 
-    const float BuffTime = 5.0f;
+    public const float BuffTime = 5.0f;
 
     static GPlayer m_instance;
     public static GPlayer Instance { get { return m_instance; } }

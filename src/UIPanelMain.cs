@@ -190,11 +190,11 @@ public class UIPanelMain : UIPanelBasic
         {
             m_once = true;
             ActiveBuff();
-            // Tab 0 is shown first; the staff-floor check runs 0.3 s later, after this first
-            // refresh.
-            ActiveMenuContent(0);
+            // The staff tab is shown first; the staff-floor check runs 0.3 s later, after this
+            // first refresh.
+            ActiveMenuContent((int)eMainTaps.Staff);
             UpdateLable();
-            m_obMenu[0].SendMessage("Show");
+            m_obMenu[(int)eMainTaps.Staff].SendMessage("Show");
             Invoke("NoticStaffOpenFloor", 0.3f);    // 대기조 수 확인
         }
         if (isClickBackSpaceKey())

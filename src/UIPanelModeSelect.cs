@@ -9,7 +9,7 @@ public class UIPanelModeSelect : UIPanelBasic
     /// <summary>
     /// Skip points are every 50 stages; the skip row appears only once the best stage reaches 50.
     /// </summary>
-    const int MaxSkip = 50;
+    public const int MaxSkip = 50;
 
     [SerializeField] GameObject m_btnSpecialWorld;
     [SerializeField] GameObject m_btnStoryMode;

@@ -819,7 +819,7 @@ public class UIPanelPuzzle : UIPanelBasic
         m_timerIgnoreSkill = 2.0f;
         if (staff.SkillIcon.Contains("skill_icon"))
         {
-            CreateRuntimeIcon(UIRuntimeIcon.eType.Buff, 5.0f, staff.SkillIcon);
+            CreateRuntimeIcon(UIRuntimeIcon.eType.Buff, GPlayer.BuffTime, staff.SkillIcon);
         }
         switch ((StaticData.eSkillType)skillNo)
         {
@@ -866,13 +866,13 @@ public class UIPanelPuzzle : UIPanelBasic
 					eff2.GetComponent<OnceAnimation>().initialize();
 					eff2.GetComponent<UI2DSpriteAnimation>().ResetToBeginning();
 					eff2.GetComponent<UI2DSpriteAnimation>().Play();
-                    m_feverPoint += staff.GetSkillPoint(3) * 0.01f;
+                    m_feverPoint += staff.GetSkillPoint((int)StaticData.eSkillType.FeverUp) * 0.01f;
                 }
                 break;
             case StaticData.eSkillType.EnemyHpDown:
                 {
                     // -- 적 체력 % 만큼 감소
-                    float per = staff.GetSkillPoint(4) * 0.01f;
+                    float per = staff.GetSkillPoint((int)StaticData.eSkillType.EnemyHpDown) * 0.01f;
                     if (per > 0.0f)
                     {
 						GameObject obHit = GamePlay.Instance.CreateObjectOfPool(string.Format("Army{0:00}_attack01", staff.Attribute));
@@ -904,14 +904,14 @@ public class UIPanelPuzzle : UIPanelBasic
             case StaticData.eSkillType.No1MonsterAtt:
                 {
                     GamePlay.Instance.play_wave("turn");
-                    GPlayer.Instance.timerNo1MonsterAtt = 5.0f;
+                    GPlayer.Instance.timerNo1MonsterAtt = GPlayer.BuffTime;
                 }
                 break;
             case StaticData.eSkillType.AttFailIgnore:
                 {
                     // -- 몬스터 공격 실패시 5초간 방어.
                     GamePlay.Instance.play_wave("turn");
-                    GPlayer.Instance.timerIngoreAttFailTime = 5.0f;
+                    GPlayer.Instance.timerIngoreAttFailTime = GPlayer.BuffTime;
                 }
                 break;
             case StaticData.eSkillType.SkillPerUp:
@@ -940,8 +940,8 @@ public class UIPanelPuzzle : UIPanelBasic
             case StaticData.eSkillType.AttUpType6:
                 {
                     GamePlay.Instance.play_wave("turn");
-                    // The six attribute skill numbers map to attributes by subtracting 13.
-                    GPlayer.Instance.BeginAttUpAttribute(idnr, skillNo - 13);
+                    // The six attribute skills map to attributes 0 to 5 in order.
+                    GPlayer.Instance.BeginAttUpAttribute(idnr, skillNo - (int)StaticData.eSkillType.AttUpType1);
                 }
                 break;
         }

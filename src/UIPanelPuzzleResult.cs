@@ -130,8 +130,8 @@ public class UIPanelPuzzleResult : UIPanelBasic
     {
         m_isShot = false;
         CheckResultVideoTime();
-        // The skip bonus applies only to runs started at stage 50 or later.
-        m_strSkipReward.gameObject.SetActive(startStage >= 50);
+        // The skip bonus applies only to runs started at the first skip point or later.
+        m_strSkipReward.gameObject.SetActive(startStage >= UIPanelModeSelect.MaxSkip);
         
         if(m_strSkipReward.gameObject.activeSelf)
         {
