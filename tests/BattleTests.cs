@@ -1,4 +1,4 @@
-// The battle jobs B1..B7 and C3 played from the lobby as the start runs them, then the rules they
+// The battle jobs played from the lobby as the start runs them, then the rules they
 // rest on: rewards and damage under relics and buffs, the miss penalty and a
 // special world that runs out of time.
 using System;
@@ -74,7 +74,7 @@ public class BattleTests
     static float Time() { return Sprite("m_sprTime").fillAmount; }
 
     [Fact]
-    public void B1_StoryBattleDamagesOnHitsPunishesMissesFillsFeverPaysTheCursingBossDoubleAndEndsOnTime()
+    public void StoryBattleDamagesOnHitsPunishesMissesFillsFeverPaysTheCursingBossDoubleAndEndsOnTime()
     {
         Play.Start();
         AudioSource.played.Clear();
@@ -127,7 +127,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void B2_SpecialBattleRunsItsTenStagesInOrderRefillingTheTimeAndIsCleared()
+    public void SpecialBattleRunsItsTenStagesInOrderRefillingTheTimeAndIsCleared()
     {
         FirstSpecialWorld();
         Assert.True(Play.Shows("Enemy101(Clone)"));
@@ -151,7 +151,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void B3_AMissPastAHundredCombosOffersAContinueCostingOneBeadThenTwo()
+    public void AMissPastAHundredCombosOffersAContinueCostingOneBeadThenTwo()
     {
         Play.Start();
         Define._beadCount.Int = 3;
@@ -192,7 +192,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void B4_PauseButtonAndBackKeyPauseResumeContinuesAndStopGoesToTheLobbyLeavingNoFever()
+    public void PauseButtonAndBackKeyPauseResumeContinuesAndStopGoesToTheLobbyLeavingNoFever()
     {
         Play.Start();
         Story();
@@ -243,7 +243,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void B5_StoryResultPaysTheSkipBonusMarksRecordsAndDoublesHalfByVideo()
+    public void StoryResultPaysTheSkipBonusMarksRecordsAndDoublesHalfByVideo()
     {
         Play.Start();
         Prime31.PlayGameServices.authenticate();
@@ -273,7 +273,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void B5_ANewBestIsSubmittedAndItsScreenshotIsSharedOnFacebookAndTwitter()
+    public void ANewBestIsSubmittedAndItsScreenshotIsSharedOnFacebookAndTwitter()
     {
         Play.Start();
         Prime31.PlayGameServices.authenticate();
@@ -294,7 +294,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void B6_ClearedSpecialWorldGivesItsRelicAndUsesUpTheShopBuffs()
+    public void ClearedSpecialWorldGivesItsRelicAndUsesUpTheShopBuffs()
     {
         Play.Start();
         Define._bestStageNo.Int = 40;
@@ -319,7 +319,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void B7_FirstStoryBattleWaitsOnTheTutorialAndFirstSpecialOnItsNotice()
+    public void FirstStoryBattleWaitsOnTheTutorialAndFirstSpecialOnItsNotice()
     {
         Play.Start();
         Play.Tap("m_btnGoBattle");
@@ -345,7 +345,7 @@ public class BattleTests
     }
 
     [Fact]
-    public void C3_EffectsGoBackToTheirPoolOrAwayTheTimerSkipsPausesAndTheFadeLoads()
+    public void EffectsGoBackToTheirPoolOrAwayTheTimerSkipsPausesAndTheFadeLoads()
     {
         Play.Start();
         Story();
