@@ -20,9 +20,9 @@ public class UIPanelPause : UIPanelBasic
 	{
 	}
 
-	void Update()
+	void FixedUpdate()
 	{
-		// Resume is delayed 0.1 s through Invoke rather than run inside this frame.
+		// Resume is delayed 0.1 s through Invoke rather than run inside this physics step.
 		if(isClickBackSpaceKey() == true)
 			Invoke("InvokeResume", 0.1f);
 

@@ -206,7 +206,10 @@ public class BattleTests
         Assert.True(Time() < paused);
 
         Play.Back();
+        float held = Time();
+        Play.Wait(1f);
         Assert.True(Play.Shows("PanelPause(Clone)/m_btnResume"));
+        Assert.Equal(held, Time());
         Play.Back();
         Play.Wait(0.2f);
         Assert.False(Play.Shows("PanelPause(Clone)"));
